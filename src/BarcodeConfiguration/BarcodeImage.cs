@@ -42,7 +42,7 @@ namespace BarcodeConfiguration
 
 		public double ModuleCount
 		{
-			get { return mEncoder.UnitCount; }
+			get { return mEncoder.UnitCount(); }
 		}
 
 		public double ImageWidth
@@ -74,7 +74,7 @@ namespace BarcodeConfiguration
 
 		double GetStandardImageWidth()
 		{
-			return mEncoder.TotalWidth + Options.BorderWidth.Value * 2 + Options.Margin.Left.Value + Options.Margin.Right.Value
+			return mEncoder.TotalWidth() + Options.BorderWidth.Value * 2 + Options.Margin.Left.Value + Options.Margin.Right.Value
 				+ Options.Padding.Left.Value + Options.Padding.Right.Value
 				+ Options.QuietZone.Left.Value + Options.QuietZone.Right.Value
 				+ InterleavedBearerBarsHeight * 2;
@@ -84,7 +84,7 @@ namespace BarcodeConfiguration
 		{
 			// For example, 95 modules at an XDimension of 2 give a symbol width of 190 before the
 			// border, margins, padding and add-on allowances are added.
-			double symbolWidth = ((EanUpcBarcodeBase)mEncoder).UnitCount * Options.XDimension.Value;
+			double symbolWidth = ((EanUpcBarcodeBase)mEncoder).UnitCount() * Options.XDimension.Value;
 			return symbolWidth + Options.BorderWidth.Value * 2 + Options.Margin.Left.Value + Options.Margin.Right.Value
 				+ Options.Padding.Left.Value + Options.Padding.Right.Value
 				+ AddonWidthEffect() + AddonWidthEffect2();
@@ -103,9 +103,9 @@ namespace BarcodeConfiguration
 			BarcodeData = new CodeSequence(Options.Barcode);
 
 			mEncoder = EncoderFactory.CreateEncoder(Options.Symbology, this);
-			// CheckIsEmpty decides whether the real barcode is drawn. When it returns false,
+			// Generate decides whether the real barcode is drawn. When it returns false,
 			// DrawBarcode paints only the placeholder text.
-			UseCustomSize = mEncoder.CheckIsEmpty();
+			UseCustomSize = mEncoder.Generate();
 		}
 		#endregion
 
@@ -232,8 +232,8 @@ namespace BarcodeConfiguration
 			// The sizes are measured once, after the transform is applied, and reused by every
 			// position helper. A missing caption measures as 0x0 and so adds no space.
 			SizeF topTextSize = MeasureTextSize(g, Options.TopText, Options.TopTextFont);
-			SizeF barcodeSymbolSize = new SizeF((float)mEncoder.TotalWidth, (float)Options.BarcodeHeight.Value);
-			SizeF barcodeTextSize = Options.BarcodeTextVisible ? MeasureTextSize(g, BarcodeData.Text, Options.BarcodeTextFont) : new SizeF(0, 0);
+			SizeF barcodeSymbolSize = new SizeF((float)mEncoder.TotalWidth(), (float)Options.BarcodeHeight.Value);
+			SizeF barcodeTextSize = Options.BarcodeTextVisible ? MeasureTextSize(g, BarcodeData.GetResultText(), Options.BarcodeTextFont) : new SizeF(0, 0);
 			SizeF bottomTextSize = MeasureTextSize(g, Options.BottomText, Options.BottomTextFont);
 
 			// Prepare to draw barcode
@@ -661,7 +661,7 @@ namespace BarcodeConfiguration
 			else
 			{
 				using (Brush barcodeTextBrush = new SolidBrush(Options.BarcodeTextColor))
-					g.DrawString(BarcodeData.Text, Options.BarcodeTextFont, barcodeTextBrush, barcodeTextPosition.X, barcodeTextPosition.Y);
+					g.DrawString(BarcodeData.GetResultText(), Options.BarcodeTextFont, barcodeTextBrush, barcodeTextPosition.X, barcodeTextPosition.Y);
 			}
 		}
 
@@ -701,7 +701,7 @@ namespace BarcodeConfiguration
 				int y = 0;
 				double barCodeX = Options.XDimension.Value;
 
-				// Each element takes m.Rotation characters from BarcodeData.Text in order. The
+				// Each element takes m.Rotation characters from BarcodeData's text in order. The
 				// shared index y keeps running into the add-on loop, so the add-on digits must
 				// follow the main digits in the text.
 				foreach (BarSegment m in addOn.GetElements())
@@ -724,22 +724,22 @@ namespace BarcodeConfiguration
 						// When an element holds several characters, they are spread across its
 						// span in modules. For example, a span of 42 modules at X=1, a digit width
 						// of 7 and 6 characters gives (42-7)/5 = 7 per step.
-						characterWidth = (m.YPosition - m.StartPos) * barCodeX;
+						characterWidth = (m.YPosition - m.XPosition) * barCodeX;
 						//find the character size per barcode spacing
 						characterWidth = ((characterWidth - sizef1.Width) / (m.Rotation - 1));
 					}
 
-					for (int k = 0; k < m.Rotation && x < BarcodeData.Text.Length; k++)
+					for (int k = 0; k < m.Rotation && x < BarcodeData.GetResultText().Length; k++)
 					{
-						char c = BarcodeData.Text[y++];
+						char c = BarcodeData.GetResultText()[y++];
 						string s = c.ToString();
 
-						double charSpaceBarcode = (m.YPosition - m.StartPos);
+						double charSpaceBarcode = (m.YPosition - m.XPosition);
 						// Without that spread, characters are placed at equal fractions of the
 						// span, at (k+1)/(Rotation+1).
-						double txtPos = (m.StartPos + ((charSpaceBarcode) / (m.Rotation + 1) * (k + 1))) * barCodeX;
+						double txtPos = (m.XPosition + ((charSpaceBarcode) / (m.Rotation + 1) * (k + 1))) * barCodeX;
 						if (characterWidth > 0)
-							txtPos = m.StartPos * barCodeX + SizeTemp.Width / 2 + characterWidth * k;
+							txtPos = m.XPosition * barCodeX + SizeTemp.Width / 2 + characterWidth * k;
 
 						if (addOn.GetElementCount() > 0)
 						{
@@ -807,7 +807,7 @@ namespace BarcodeConfiguration
 					double characterWidth = ((endBarWidth - barCodeWidth) * barCodeX - textWidth) / (i - 1);
 
 					//Loop through add on barcode character positions
-					for (var j = 0; j < i && x < BarcodeData.Text.Length; j++)
+					for (var j = 0; j < i && x < BarcodeData.GetResultText().Length; j++)
 					{
 						double GetGuessTotalWidth = endBarWidth - barCodeWidth;
 						double charPos = (barCodeWidth + GetGuessTotalWidth / (i + 1) * (j + 1)) * barCodeX;
@@ -820,7 +820,7 @@ namespace BarcodeConfiguration
 
 						//drawing the barcode character data
 						PointF pos = new PointF((float)charPos + LeftBarSize, position.Y + textHeight);
-						DrawString(BarcodeData.Text[y++].ToString(), g, Options.BarcodeTextFont, barcodeTextBrush, pos);
+						DrawString(BarcodeData.GetResultText()[y++].ToString(), g, Options.BarcodeTextFont, barcodeTextBrush, pos);
 					}
 				}
 			}

@@ -82,8 +82,8 @@ namespace BarcodeRendering {
     }
 
     private float CalculateTextHeight() {
-      int DPI = options.Options().Dpi;
-      Font font = options.Options().BarcodeTextFont;
+      int DPI = options.Options.Dpi;
+      Font font = options.Options.BarcodeTextFont;
       // Uses the cell ascent rather than the full em, so descender space is left out of the text
       // height.
       float SizeInDocUnit = font.SizeInPoints / font.FontFamily.GetEmHeight(font.Style) * font.FontFamily.GetCellAscent(font.Style);
@@ -99,8 +99,8 @@ namespace BarcodeRendering {
       // downward shift.
       float CodeTextHeight = this.CalculateTextHeight();
 
-      float BarHeight = (float)options.Options().BarcodeHeight.Value;
-      float XDimension = (float)options.Options().XDimension.Value;
+      float BarHeight = (float)options.Options.BarcodeHeight.Value;
+      float XDimension = (float)options.Options.XDimension.Value;
       float StartX = 0;
       // Starts as true, so the first width in the encoded text is added as a rectangle.
       bool IsSpace = true;
@@ -166,7 +166,7 @@ namespace BarcodeRendering {
     protected string ComputeCheckDigit(int length, string sAddon = null) {
       string sAdd2;
       if (sAddon == null)
-        sAdd2 = SymbolData().GetText().Substring(0, length);
+        sAdd2 = SymbolData().GetResultText().Substring(0, length);
       else
         sAdd2 = sAddon;
       int iSum = 0;

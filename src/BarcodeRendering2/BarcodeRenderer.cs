@@ -54,7 +54,7 @@ namespace BarcodeRendering2
 
         protected SymbolModel.CodeSequence SymbolData()
         {
-            return options.BarcodeData();
+            return options.BarcodeData;
         }
 
         protected BarcodeRenderer(BarcodeConfiguration.BarcodeImage image)
@@ -80,7 +80,7 @@ namespace BarcodeRendering2
             SetUnitCount(ComputeUnits());
             // Width is truncated to whole units after scaling, e.g. 45.5 units at an X dimension
             // of 2 gives 91, while 45.3 units gives 90.
-            SetTotalWidth((int)(UnitCount() * options.Options().XDimension.Value));
+            SetTotalWidth((int)(UnitCount() * options.Options.XDimension.Value));
             bars = BuildBars();
             return true;
         }

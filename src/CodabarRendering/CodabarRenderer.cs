@@ -12,10 +12,10 @@ namespace CodabarRendering
     class CodabarRenderer : WideNarrowBarcodeRendering.WideNarrowBarcodeRenderer
     {
         /// <summary>
-        /// Patterns are indexed by a character's position in "-$:/.+ABCD"; entries past that range
-        /// are empty.
+        /// Patterns are indexed by a character's position in "0123456789-$:/.+ABCD": seven
+        /// elements each, four bars and three spaces, as 'n' (narrow) and 'w' (wide).
         /// </summary>
-        private static readonly string[] Patterns = new string[]{"10101110111010100", "10101011101110100", "10111010101110100", "11101011101010100", "10101110101110100", "10111010111010100", "11101011101110101", "10101110111010100", "10101011101110100", "10100111011101110", "10100000010101110", "11010100000101110", "10110000100100011", "10111011100100100", "101001011101110", "10110010000100110", "", "", "", "", "", "", "", ""};
+        private static readonly string[] Patterns = new string[]{"nnnnnww", "nnnnwwn", "nnnwnnw", "wwnnnnn", "nnwnnwn", "wnnnnwn", "nwnnnnw", "nwnnwnn", "nwwnnnn", "wnnwnnn", "nnnwwnn", "nnwwnnn", "wnnnwnw", "wnwnnnw", "wnwnwnn", "nnwnwnw", "nnwwnwn", "nwnwnnw", "nnnwnww", "nnnwwwn"};
         private bool showStartStopInText;
         private bool ShowStartStopInText {
             get
@@ -49,10 +49,10 @@ namespace CodabarRendering
         public CodabarRenderer(BarcodeConfiguration.BarcodeImage image)
             : base(image)
         {
-            WideToNarrowRatio = image.Options().CodabarOptions.WideToNarrowRatio;
-            ShowStartStopInText = image.Options().CodabarOptions.ShowStartStopInText;
-            SetStartChar(image.Options().CodabarOptions.StartChar);
-            SetStopChar(image.Options().CodabarOptions.StopChar);
+            WideToNarrowRatio = image.Options.CodabarOptions.WideToNarrowRatio;
+            ShowStartStopInText = image.Options.CodabarOptions.ShowStartStopInText;
+            SetStartChar(image.Options.CodabarOptions.StartChar);
+            SetStopChar(image.Options.CodabarOptions.StopChar);
         }
 
         /// <summary>
@@ -88,16 +88,16 @@ namespace CodabarRendering
 
         protected override bool CheckValidity()
         {
-            // The first and last codes must pass the start/stop check; the message string is
-            // passed to the helper along with the code.
-            bool startValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[0], "Must specify a valid Codabar Start/Stop charactger.");
-            bool stopValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[SymbolData().GetCodes().Count - 1], "Must specify a valid Codabar Start/Stop charactger.");
+            // The first and last codes may be a start/stop character or a data character;
+            // PrepareData adds a missing start or stop.
+            bool startValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[0], "0123456789-$:/.+ABCD");
+            bool stopValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[SymbolData().GetCodes().Count - 1], "0123456789-$:/.+ABCD");
             bool innerValid = true;
             // With a single code the inner range would be negative, so the inner check is skipped;
             // that one code must then pass both the start and the stop check.
             if (SymbolData().GetCodes().Count > 1)
             {
-                innerValid = Utilities.ValueHelper.ContainsAllChars(SymbolData().GetCodes().GetRange(1, SymbolData().GetCodes().Count - 2), "Text can only contain A, B, C, or D as Start/Stop characters.");
+                innerValid = Utilities.ValueHelper.ContainsAllChars(SymbolData().GetCodes().GetRange(1, SymbolData().GetCodes().Count - 2), "0123456789-$:/.+");
             }
             if (innerValid)
             {
@@ -134,17 +134,16 @@ namespace CodabarRendering
             {
                 textCodes.RemoveAt(textCodes.Count - 1);
             }
-            SymbolData().SetCodes(codes);
+            SymbolData().SetAltCodes(codes);
             // The text shows start and stop characters only when that option is set; both lists
             // keep the inner characters.
-            SymbolData().SetResultText(SymbolData().CodesToText(this.ShowStartStopInText ? codes : textCodes));
+            SymbolData().SetResultText(SymbolData().ToPrintableText(this.ShowStartStopInText ? codes : textCodes));
         }
 
         protected override string Encode()
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
-            // Encodes GetAltCodes, not the codes set in PrepareData, so any link between the two
-            // lists decides what is drawn.
+            // Encodes GetAltCodes, the codes with start and stop that PrepareData set.
             for (int i = 0; i < SymbolData().GetAltCodes().Count; i++)
             {
                 int code = SymbolData().GetAltCodes()[i];
@@ -161,7 +160,7 @@ namespace CodabarRendering
         private static string GetPattern(char c)
         {
             // A character outside this set gives -1 and makes the array lookup throw.
-            int index = "-$:/.+ABCD".IndexOf(c);
+            int index = "0123456789-$:/.+ABCD".IndexOf(c);
             return Patterns[index];
         }
     }

@@ -39,27 +39,27 @@ namespace Code11Barcode {
                 base(image) {
             // Wide elements are drawn three times the narrow width.
             this.WideToNarrowRatio = 3;
-            this.SetCheckDigitOption(image.Options().Code11Options.CheckDigit);
-            this.SetShowCheckDigit(image.Options().Code11Options.ShowCheckDigit);
+            this.SetCheckDigitOption(image.Options.Code11Options.CheckDigit);
+            this.SetShowCheckDigit(image.Options.Code11Options.ShowCheckDigit);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override bool CheckValidity() {
-            return Utilities.ValueHelper.ContainsAllChars(this.SymbolData().DataValues(), ResourceStrings.StringTable.GetString(2210));
+            return Utilities.ValueHelper.ContainsAllChars(this.SymbolData().GetCodes(), ResourceStrings.StringTable.GetString(2210));
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void PrepareData() {
-            int count = this.SymbolData().DataValues().Count;
+            int count = this.SymbolData().GetCodes().Count;
             string text = "";
             // Data values are character codes, and they are rebuilt into a string for the
             // check-digit calculation.
-            foreach (int value in this.SymbolData().DataValues()) {
+            foreach (int value in this.SymbolData().GetCodes()) {
                 text += ((char)(value));
             }
             string checkDigits = "";
             // Option value 0 means no check digits at all. The same test decides whether
-            // SetCheckDigits and BuildBarPattern include them.
+            // AppendText and Encode include them.
             if (this.GetCheckDigitOption() != 0) {
                 char firstCheckDigit = this.ComputeCheckDigit(text, 10);
                 checkDigits += firstCheckDigit;
@@ -74,14 +74,14 @@ namespace Code11Barcode {
                     checkDigits += this.ComputeCheckDigit((text + firstCheckDigit), 9);
                 }
             }
-            this.SymbolData().SetCheckDigits((this.GetCheckDigitOption() != 0), checkDigits, this.GetShowCheckDigit());
+            this.SymbolData().AppendText((this.GetCheckDigitOption() != 0), checkDigits, this.GetShowCheckDigit());
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        protected override string BuildBarPattern() {
+        protected override string Encode() {
             StringBuilder builder = new StringBuilder(ResourceStrings.StringTable.GetString(2236));
             builder.Append(ResourceStrings.StringTable.GetString(2250));
-            List<int> values = ((this.GetCheckDigitOption() != 0) ? this.SymbolData().DataValuesWithCheckDigits() : this.SymbolData().DataValues());
+            List<int> values = ((this.GetCheckDigitOption() != 0) ? this.SymbolData().GetExtendedCodes() : this.SymbolData().GetCodes());
             foreach (int value in values) {
                 // Each character's pattern is picked by its position in the lookup string, so that
                 // string and the patterns array must stay in the same order with 11 entries each.

@@ -72,10 +72,10 @@ namespace Code39BarcodeGeneration
 		public Code39Barcode(BarcodeConfiguration.BarcodeImage image) : base(image)
 		{
 			// The check-digit settings are read here, before any encoding, because PrepareData and
-			// TextToLoad depend on them.
-			SetAddCheckDigit(image.Options().Code39Options.AddCheckDigit);
-			SetShowCheckDigit(image.Options().Code39Options.ShowCheckDigit);
-			WideToNarrowRatio = image.Options().Code39Options.WideToNarrowRatio;
+			// Encode depend on them.
+			SetAddCheckDigit(image.Options.Code39Options.AddCheckDigit);
+			SetShowCheckDigit(image.Options.Code39Options.ShowCheckDigit);
+			WideToNarrowRatio = image.Options.Code39Options.WideToNarrowRatio;
 		}
 
 		static Code39Barcode()
@@ -119,13 +119,13 @@ namespace Code39BarcodeGeneration
 									    "nwnnwnnnw", //X
 									    "wwnnwnnnn", //Y
 									    "nwwnwnnnn", //Z
-									    "nwnnnnwnw",
-									    "wwnnnnwnn", //-
-									    "nwwnnnwnn", //.
-									    "nwnwnwnnn",
-									    "nwnnwnwnn", //$
-									    "nnwnwnwnn", ///
-									    "nnnnwnwnw" //%
+									    "nwnnnnwnw", //-
+									    "wwnnnnwnn", //.
+									    "nwwnnnwnn", //space
+									    "nwnwnwnnn", //$
+									    "nwnwnnnwn", ///
+									    "nwnnnwnwn", //+
+									    "nnnwnwnwn" //%
 									  };
         }
 
@@ -169,7 +169,7 @@ namespace Code39BarcodeGeneration
 		{
 			// Characters outside this set must be rejected here, since GetCharacterPattern and
 			// CalculateCheckSum cannot look them up.
-			return Utilities.ValueHelper.ContainsAllChars(SymbolData().GetValuesArray(), "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/%");
+			return Utilities.ValueHelper.ContainsAllChars(SymbolData().GetCodes(), "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%");
 		}
 
 		/// <summary>
@@ -179,7 +179,7 @@ namespace Code39BarcodeGeneration
 		{
 			// The check character is computed from the plain values before encoding values are
 			// generated, so it never includes itself.
-			SymbolData().GenerateEncodingValues(GetAddCheckDigit(), CalculateCheckSum(), GetShowCheckDigit());
+			SymbolData().AppendSymbol(GetAddCheckDigit(), CalculateCheckSum(), GetShowCheckDigit());
 		}
 
 		/// <summary>
@@ -187,27 +187,26 @@ namespace Code39BarcodeGeneration
 		/// It will add the start/stop indicators and the checksum value if needed.
 		/// </summary>
 		/// <returns>Returns the resulting text of the TextToEncode after processing.</returns>
-		protected override string TextToLoad()
+		protected override string Encode()
 		{
 			//Add on the starting '*'s
 			System.Text.StringBuilder textToLoad = new System.Text.StringBuilder();
 			textToLoad.Append(GetCharacterPattern('*'));
-			// The space separates character patterns; it is neither 'n' nor 'w', so ComputeUnits
-			// adds nothing for it.
-			textToLoad.Append(" ");
+			// A narrow space separates character patterns.
+			textToLoad.Append("n");
 
 			System.Collections.Generic.List<int> theCodeValues;
 			// When a check digit is added, the list holding it is encoded instead of the plain
 			// values.
 			if (GetAddCheckDigit())
-				theCodeValues = SymbolData().GetCheckDigitValuesArray();
+				theCodeValues = SymbolData().GetExtendedCodes();
 			else
-				theCodeValues = SymbolData().GetValuesArray();
+				theCodeValues = SymbolData().GetCodes();
 			
 			foreach (int code in theCodeValues)
 			{
 				textToLoad.Append(GetCharacterPattern((char)code));
-				textToLoad.Append(" ");
+				textToLoad.Append("n");
 			}
 			//Add on the ending '*'
 			textToLoad.Append(GetCharacterPattern('*'));
@@ -230,7 +229,7 @@ namespace Code39BarcodeGeneration
 				// The alphabet string sets each character's index, which selects its row in
 				// code39Keys and is its modulo-43 value, so its order must match the table. A
 				// character outside it gives -1 and the array access throws.
-				int val = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/%".IndexOf(c);
+				int val = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%".IndexOf(c);
 				return code39Keys[val];
 			}
 		}
@@ -242,17 +241,17 @@ namespace Code39BarcodeGeneration
 		private char CalculateCheckSum()
 		{
 			int val = 0;
-			System.Collections.Generic.List<int> theCodeValues = SymbolData().GetValuesArray();
+			System.Collections.Generic.List<int> theCodeValues = SymbolData().GetCodes();
 			foreach (int code in theCodeValues)
 			{
 				// This index lookup must use the same alphabet order as GetCharacterPattern, or
 				// the check character will not match the encoded one.
-				val += "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/%".IndexOf((char)code);
+				val += "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%".IndexOf((char)code);
 			}
 			// The check value is the sum of the characters' alphabet indexes modulo 43. For "AB":
 			// 10 + 11 = 21, giving 'L'.
 			val %= 43;
-			return "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/%"[val];
+			return "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%"[val];
 		}
 		#endregion
 	}

@@ -13,6 +13,12 @@ namespace DesignerSupport
     {
         private readonly RenlaLiaControl control;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public RenlaLiaDesignerActionList(RenlaLiaDesign.RenlaLiaControlDesigner designer)
+            : base(designer.Component) {
+            control = (RenlaLiaControl)designer.Component;
+        }
+
         /// <summary>
         /// Items show in the order added: a header, four property items, a second header, then two
         /// method items.

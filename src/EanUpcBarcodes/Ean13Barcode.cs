@@ -62,7 +62,7 @@ namespace EanUpcBarcodes {
       };
       // Only a total of 15 or 18 characters turns on a supplement; a 14- or 17-digit input counts
       // as no add-on and then fails the length check.
-      switch (image.BarcodeData().GetText().Length) {
+      switch (image.BarcodeData.GetResultText().Length) {
         case 15:
           SetAddOn(AddOnOptions.Add2);
           break;
@@ -81,34 +81,34 @@ namespace EanUpcBarcodes {
         AddOnLength = 2;
       else if (GetAddOn() == AddOnOptions.Add5)
         AddOnLength = 5;
-      int Length = SymbolData().GetText().Length;
+      int Length = SymbolData().GetResultText().Length;
       // The check digit is always recomputed from the first 12 digits, so a wrong thirteenth digit
       // is replaced, not rejected.
       if ((Length == 12 + AddOnLength && HasTwelveDigits()) || (Length == 13 + AddOnLength && HasThirteenDigits())) {
         // Substring(Length - AddOnLength) keeps the supplement; with no add-on it is an empty
         // tail.
-        SymbolData().SetText(SymbolData().GetText().Substring(0, 12) + ComputeCheckDigit(12) + SymbolData().GetText().Substring(Length - AddOnLength), false);
+        SymbolData().Update(SymbolData().GetResultText().Substring(0, 12) + ComputeCheckDigit(12) + SymbolData().GetResultText().Substring(Length - AddOnLength), false);
       }
     }
 
     protected override bool CheckValidity() {
       // Digits only is checked before length, so an input of the right length with letters is
       // still rejected.
-      if (!ValueHelper.IsDigitsOnly(SymbolData().GetText())) return false;
+      if (!ValueHelper.IsDigitsOnly(SymbolData().GetResultText())) return false;
       int AddOnLength = 0;
       if (GetAddOn() == AddOnOptions.Add2)
         AddOnLength = 2;
       else if (GetAddOn() == AddOnOptions.Add5)
         AddOnLength = 5;
-      if (SymbolData().GetText().Length == 12 + AddOnLength && HasTwelveDigits())
+      if (SymbolData().GetResultText().Length == 12 + AddOnLength && HasTwelveDigits())
         return true;
-      if (SymbolData().GetText().Length == 13 + AddOnLength && HasThirteenDigits())
+      if (SymbolData().GetResultText().Length == 13 + AddOnLength && HasThirteenDigits())
         return true;
       return false;
     }
 
-    protected override string CalculateBarCharCodes() {
-      string Num = SymbolData().GetText();
+    protected override string Encode() {
+      string Num = SymbolData().GetResultText();
       StringBuilder Ret = new StringBuilder();
       Ret.Append(StringTable.GetString(27356));
 

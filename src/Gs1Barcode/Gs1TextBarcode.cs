@@ -19,14 +19,14 @@ namespace Gs1Barcode {
         public Gs1TextBarcode(BarcodeConfiguration.BarcodeImage image)
             : base(image) {
             TheSubset = Code128Subset.Auto;
-            textFormat = image.Options().Gs1TextFormat;
+            textFormat = image.Options.Gs1TextFormat;
         }
         protected override bool CheckValidity() {
             return base.CheckValidity();
         }
         protected override void PrepareData() {
             BuildHumanReadableText();
-            SymbolData().SetText(humanReadableText);
+            SymbolData().FillPlaceholders(humanReadableText);
         }
         private bool BuildHumanReadableText() {
             string separator = "";
@@ -43,7 +43,7 @@ namespace Gs1Barcode {
                     return true;
             }
             string text = "";
-            int n = SymbolData().Codes().Count;
+            int n = SymbolData().GetCodes().Count;
             for (int i = 0; i < n;) {
                 // Each element needs two key digits plus at least one more code, so fewer than
                 // three remaining codes ends parsing with failure.
@@ -52,18 +52,18 @@ namespace Gs1Barcode {
                 }
                 // Codes hold character values, so subtracting '0' yields digits; for example
                 // '1','7' gives key 17.
-                int key = (SymbolData().Codes()[i++] - '0') * 10 + SymbolData().Codes()[i++] - '0';
+                int key = (SymbolData().GetCodes()[i++] - '0') * 10 + SymbolData().GetCodes()[i++] - '0';
                 BarcodeElement? item = ItemCatalog.FindItem(key);
                 // Keys are widened one digit at a time while codes remain; for example 80, then
                 // 800, then 8003.
                 if (item == null && (i + 1 < n)) {
                     // try three digit key
-                    key = key * 10 + SymbolData().Codes()[i++] - '0';
+                    key = key * 10 + SymbolData().GetCodes()[i++] - '0';
                     item = ItemCatalog.FindItem(key);
                 }
                 if (item == null && (i + 1 < n)) {
                     // no...try four digit key
-                    key = key * 10 + SymbolData().Codes()[i++] - '0';
+                    key = key * 10 + SymbolData().GetCodes()[i++] - '0';
                     item = ItemCatalog.FindItem(key);
                 }
                 if (item == null) {
@@ -78,7 +78,7 @@ namespace Gs1Barcode {
                     i += length;
                 } else {
                     // it's a variable length item...process until FNC1
-                    for (; i < n && SymbolData().Codes()[i++] != Fnc1; length++)
+                    for (; i < n && SymbolData().GetCodes()[i++] != Fnc1; length++)
                         ;
                 }
                 // Only the first element has no leading separator.
@@ -91,9 +91,9 @@ namespace Gs1Barcode {
             humanReadableText = text;
             return true;
         }
-        protected override string BuildPattern() {
+        protected override string Encode() {
             // the first number must always be the FNC1
-            List<int> codes = new List<int>(SymbolData().Codes());
+            List<int> codes = new List<int>(SymbolData().GetCodes());
             // A leading FNC1 marks the symbol as GS1 data; it is added only to this copy, so the
             // stored codes stay unchanged.
             codes.Insert(0, Fnc1);

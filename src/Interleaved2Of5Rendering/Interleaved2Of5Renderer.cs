@@ -4,10 +4,10 @@ namespace Interleaved2Of5Rendering
 	{
 		public Interleaved2Of5Renderer ( BarcodeConfiguration.BarcodeImage image ): base ( image )
 		{
-			WideToNarrowRatio = image.Options ( ).Interleaved2Of5Options.WideToNarrowRatio;
-			InsertLeadingZero = image.Options ( ).Interleaved2Of5Options.InsertLeadingZero;
-			SetAddCheckDigit ( image.Options ( ).Interleaved2Of5Options.AddCheckDigit );
-			SetShowCheckDigit ( image.Options ( ).Interleaved2Of5Options.ShowCheckDigit );
+			WideToNarrowRatio = image.Options.Interleaved2Of5Options.WideToNarrowRatio;
+			InsertLeadingZero = image.Options.Interleaved2Of5Options.InsertLeadingZero;
+			SetAddCheckDigit ( image.Options.Interleaved2Of5Options.AddCheckDigit );
+			SetShowCheckDigit ( image.Options.Interleaved2Of5Options.ShowCheckDigit );
 		}
 
 		protected override bool CheckValidity ( )
@@ -17,21 +17,21 @@ namespace Interleaved2Of5Rendering
 			if ( InsertLeadingZero == false )
 			{
 				// with a check digit added it must have an odd number of digits
-				if ( ( Utilities.ValueHelper.IsEven ( SymbolData ( ).Characters ( ).Count ) == true )
+				if ( ( Utilities.ValueHelper.IsEven ( SymbolData ( ).GetCodes ( ).Count ) == true )
 					&& ( GetAddCheckDigit ( ) == true ) )
 					return ( false );
 
 				// if it has no check digit must have even number of digits
-				if ( ( Utilities.ValueHelper.IsEven ( SymbolData ( ).Characters ( ).Count ) == false )
+				if ( ( Utilities.ValueHelper.IsEven ( SymbolData ( ).GetCodes ( ).Count ) == false )
 					&& ( GetAddCheckDigit ( ) == false ) )
 					return ( false );
 			}
-			return ( Utilities.ValueHelper.ContainsAllChars ( SymbolData ( ).Characters ( ), "0123456789" ) );
+			return ( Utilities.ValueHelper.ContainsAllChars ( SymbolData ( ).GetCodes ( ), "0123456789" ) );
 		}
 
 		protected override void PrepareData ( )
 		{
-			bool evenDigits = Utilities.ValueHelper.IsEven ( SymbolData ( ).Characters ( ).Count );
+			bool evenDigits = Utilities.ValueHelper.IsEven ( SymbolData ( ).GetCodes ( ).Count );
 			// if the digit count including any check digit would be odd, add leading 0
 			if ( InsertLeadingZero == true )
 			{
@@ -39,18 +39,18 @@ namespace Interleaved2Of5Rendering
 				// odd count without one. For example "123" with no check digit becomes "0123".
 				if ( ( evenDigits && GetAddCheckDigit ( ) ) ||
 					( ( evenDigits == false ) && ( GetAddCheckDigit ( ) == false ) ) )
-					SymbolData ( ).SetText ( "0" + SymbolData ( ).GetText ( ), true );
+					SymbolData ( ).Update ( "0" + SymbolData ( ).GetResultText ( ), true );
 			}
 			// factor in the adding of check digit when going forward with pattern generation
-			SymbolData ( ).SetCheckDigit ( GetAddCheckDigit ( ), CalculateCheckDigit ( ), GetShowCheckDigit ( ) );
+			SymbolData ( ).AppendSymbol ( GetAddCheckDigit ( ), CalculateCheckDigit ( ), GetShowCheckDigit ( ) );
 		}
 
-		protected override string BuildPattern ( )
+		protected override string Encode ( )
 		{
 			// Even index will be bars, odd index will be spaces
 			System.Text.StringBuilder odd = new System.Text.StringBuilder ( );
 			System.Text.StringBuilder even = new System.Text.StringBuilder ( );
-			System.Collections.Generic.List<int> list = GetAddCheckDigit ( ) ? SymbolData ( ).CharactersWithCheckDigit ( ) : SymbolData ( ).Characters ( );
+			System.Collections.Generic.List<int> list = GetAddCheckDigit ( ) ? SymbolData ( ).GetExtendedCodes ( ) : SymbolData ( ).GetCodes ( );
 			for ( int i = 0; i < list.Count; i++ )
 			{
 				// Characters hold character codes, so subtracting 48 maps '0'..'9' to 0..9 as an
@@ -67,8 +67,9 @@ namespace Interleaved2Of5Rendering
 				}
 			}
 			// Each digit pair gives five bar widths and five space widths, alternated bar then
-			// space, so a pair yields ten pattern characters after the start marker.
-			System.Text.StringBuilder combined = new System.Text.StringBuilder ( "101" );
+			// space, so a pair yields ten pattern characters after the start: narrow bar, narrow
+			// space, narrow bar, narrow space.
+			System.Text.StringBuilder combined = new System.Text.StringBuilder ( "0000" );
 			for ( int i = 0; i < odd.Length; i++ )
 			{
 				combined.Append ( odd [i] );
@@ -76,8 +77,9 @@ namespace Interleaved2Of5Rendering
 				// CheckValidity or PrepareData must make sure of that first.
 				combined.Append ( even [i] );
 			}
-			combined.Append ( "011" );
-			return ( combined.ToString ( ) );
+			// The stop is wide bar, narrow space, narrow bar; the flags then become 'n' and 'w'.
+			combined.Append ( "100" );
+			return ( combined.ToString ( ).Replace ( '0', 'n' ).Replace ( '1', 'w' ) );
 		}
 
 		/// <summary>
@@ -90,13 +92,13 @@ namespace Interleaved2Of5Rendering
 			// weight which is alternated between 3x and 1x
 			bool oddIndex = true;
 			// take a look at the current barcode data
-			int nBarcodeDataLen = SymbolData ( ).Characters ( ).Count;
+			int nBarcodeDataLen = SymbolData ( ).GetCodes ( ).Count;
 			// Weights run from the rightmost digit, 3 then 1 alternating. For "1234": 4*3 + 3 +
 			// 2*3 + 1 = 22, so check = (10 - 2) % 10 = 8.
 			for ( int nIndex = nBarcodeDataLen - 1; nIndex >= 0; nIndex-- )
 			{
 				// apply the weight
-				int value = SymbolData ( ).Characters ( ) [nIndex] - 48;
+				int value = SymbolData ( ).GetCodes ( ) [nIndex] - 48;
 				sum += oddIndex ? value * 3 : value;
 				// alternate
 				oddIndex = oddIndex == false;

@@ -73,16 +73,16 @@ namespace LicenseKeys
         [MethodImpl(MethodImplOptions.NoInlining)] protected override bool CheckValidity()
         {
             // Only character codes accepted here can be used as indexes into the 128-entry
-            // FullAsciiMap in EncodeBars. That method depends on this check having passed first.
-            return ValueHelper.AllAscii(SymbolData().GetCharCodes());
+            // FullAsciiMap in Encode. That method depends on this check having passed first.
+            return ValueHelper.AllAscii(SymbolData().GetCodes());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)] protected override string EncodeBars()
+        [MethodImpl(MethodImplOptions.NoInlining)] protected override string Encode()
         {
             StringBuilder symbols = new StringBuilder();
             // Each character code is used directly as an index, so codes must lie in 0 to 127. An
             // empty input adds no data symbols, and only check characters and the framing remain.
-            foreach (int j in SymbolData().GetCharCodes())
+            foreach (int j in SymbolData().GetCodes())
             {
                 // A single input character may expand to more than one symbol, so symbols can be
                 // longer than the input.

@@ -27,13 +27,13 @@ namespace WordChecksum
         }
 
         /// <summary>
-        /// Rejects the data unless every value is ASCII. PrepareData and GetEncodedPattern index
+        /// Rejects the data unless every value is ASCII. PrepareData and Encode index
         /// FullAsciiPatterns by value and rely on this check having passed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool CheckValidity()
         {
-            return ValueHelper.AllAscii(this.SymbolData().GetValues());
+            return ValueHelper.AllAscii(this.SymbolData().GetCodes());
         }
 
         /// <summary>
@@ -46,14 +46,14 @@ namespace WordChecksum
            // The check character is taken over the expanded symbol text, not the raw input, so
            // each input value adds one or two symbols to the sum.
            var encoded = new System.Text.StringBuilder();
-            foreach (var value in this.SymbolData().GetValues())
+            foreach (var value in this.SymbolData().GetCodes())
             {
                 encoded.Append(this.GetFullAsciiPattern(value));
             }
             var checkCharacter = this.CalculateCheckCharacter(encoded.ToString());
             // The check character is stored whether or not it is added or shown. The two flags
-            // decide only whether GetEncodedPattern includes it and whether it is displayed.
-            this.SymbolData().SetCheckDigit(this.GetAddCheckDigit(), checkCharacter, this.GetShowCheckDigit());
+            // decide only whether Encode includes it and whether it is displayed.
+            this.SymbolData().AppendSymbol(this.GetAddCheckDigit(), checkCharacter, this.GetShowCheckDigit());
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace WordChecksum
         /// symbol followed by its own separator, then the stop marker.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override string GetEncodedPattern()
+        protected override string Encode()
         {
             StringBuilder pattern = new StringBuilder();
             // '*' is used as both the start and the stop marker, so it is never looked up through
@@ -71,7 +71,7 @@ namespace WordChecksum
             // When the check digit is on, it goes through the same expansion as the data values.
             // This keeps the printed symbols consistent with the text that was summed in
             // PrepareData.
-            List<int> values = this.GetAddCheckDigit() ? this.SymbolData().GetValuesWithCheckDigit() : this.SymbolData().GetValues();
+            List<int> values = this.GetAddCheckDigit() ? this.SymbolData().GetExtendedCodes() : this.SymbolData().GetCodes();
             StringBuilder encoded = new StringBuilder();
             foreach (int value in values)
             {

@@ -13,14 +13,22 @@ namespace App.Barcodes
         #region Fields
 
         /// <summary>
-        /// Array mapping the Code128 symbol values to the encoded chars
+        /// Array mapping the Code128 symbol values 0 to 106 to their element widths: six digits
+        /// (bar, space, bar, space, bar, space) for each symbol, seven for the stop
         /// </summary>
         protected static readonly string[] Patterns =
         {
-            " ","!","\"","#","$","%","&","'","(",")","*","+",",","-",".","/","0","1","2","3","4","5","6","7","8","9",":",";","<","=",">","?","@","A",
-            "B","C","D","E","F","G","H","I","J","K","L","M","N","O","P","Q","R","S","T","U","V","W","X","Y","Z","[","\\","]","^","_","`","a","b",
-            "c","d","e","f","g","h","i","j","k","l","m","n","o","p","q","r","s","t","u","v","w","x","y","z","{","|","}","~","Í","À","Î","Ï","Ì",
-            "Ó","Ò","Â","Á","Ã","Ä","Û"
+            "212222", "222122", "222221", "121223", "121322", "131222", "122213", "122312", "132212", "221213",
+            "221312", "231212", "112232", "122132", "122231", "113222", "123122", "123221", "223211", "221132",
+            "221231", "213212", "223112", "312131", "311222", "321122", "321221", "312212", "322112", "322211",
+            "212123", "212321", "232121", "111323", "131123", "131321", "112313", "132113", "132311", "211313",
+            "231113", "231311", "112133", "112331", "132131", "113123", "113321", "133121", "313121", "211331",
+            "231131", "213113", "213311", "213131", "311123", "311321", "331121", "312113", "312311", "332111",
+            "314111", "221411", "431111", "111224", "111422", "121124", "121421", "141122", "141221", "112214",
+            "112412", "122114", "122411", "142112", "142211", "241211", "221114", "413111", "241112", "134111",
+            "111242", "121142", "121241", "114212", "124112", "124211", "411212", "421112", "421211", "212141",
+            "214121", "412121", "111143", "111341", "131141", "114113", "114311", "411113", "411311", "113141",
+            "114131", "311141", "411131", "211412", "211214", "211232", "2331112"
         };
 
         /// <summary>
@@ -41,7 +49,7 @@ namespace App.Barcodes
         {
             // The subset is read once here. Changing the option afterwards does not affect this
             // instance.
-            TheSubset = barcode.Options().Code128Subset;
+            TheSubset = barcode.Options.Code128Subset;
         }
 
         #endregion
@@ -59,13 +67,13 @@ namespace App.Barcodes
             switch (TheSubset)
             {
                 case Code128Subset.Auto:
-                    return IsValidAuto(SymbolData().XbOnODC7gt());
+                    return IsValidAuto(SymbolData().GetCodes());
                 case Code128Subset.SubsetA:
-                    return IsValidSubsetA(SymbolData().XbOnODC7gt());
+                    return IsValidSubsetA(SymbolData().GetCodes());
                 case Code128Subset.SubsetB:
-                    return IsValidSubsetB(SymbolData().XbOnODC7gt());
+                    return IsValidSubsetB(SymbolData().GetCodes());
                 case Code128Subset.SubsetC:
-                    return IsValidSubsetC(SymbolData().XbOnODC7gt());
+                    return IsValidSubsetC(SymbolData().GetCodes());
                 default:
                     // Only the four known subsets are handled, and any other enum value fails
                     // here.
@@ -77,7 +85,7 @@ namespace App.Barcodes
         /// Encodes the data
         /// </summary>
         /// <returns>Returns the encoded data</returns>
-        protected override string putO9YgXi8()
+        protected override string Encode()
         {
             var encodedString = new StringBuilder();
             string encodedValues;
@@ -86,16 +94,16 @@ namespace App.Barcodes
             switch (TheSubset)
             {
                 case Code128Subset.Auto:
-                    encodedValues = EncodeAuto(SymbolData().XbOnODC7gt());
+                    encodedValues = EncodeAuto(SymbolData().GetCodes());
                     break;
                 case Code128Subset.SubsetA:
-                    encodedValues = EncodeSubsetA(SymbolData().XbOnODC7gt());
+                    encodedValues = EncodeSubsetA(SymbolData().GetCodes());
                     break;
                 case Code128Subset.SubsetB:
-                    encodedValues = EncodeSubsetB(SymbolData().XbOnODC7gt());
+                    encodedValues = EncodeSubsetB(SymbolData().GetCodes());
                     break;
                 case Code128Subset.SubsetC:
-                    encodedValues = EncodeSubsetC(SymbolData().XbOnODC7gt());
+                    encodedValues = EncodeSubsetC(SymbolData().GetCodes());
                     break;
                 default:
                     throw new InvalidEnumArgumentException("Internal error");
@@ -103,7 +111,7 @@ namespace App.Barcodes
 
             foreach (var t in encodedValues)
             {
-                // Each symbol value from 0 to 106 picks its font character here, so Patterns must
+                // Each symbol value from 0 to 106 picks its element widths here, so Patterns must
                 // keep exactly that order. A value outside 0 to 106 throws
                 // IndexOutOfRangeException.
                 encodedString.Append(Patterns[t]);

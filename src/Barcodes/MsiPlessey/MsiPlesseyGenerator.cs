@@ -15,20 +15,21 @@ namespace Barcodes.MsiPlessey
 	class MsiPlesseyGenerator : WideNarrowBarcodeRenderer
 	{
         /// <summary>
-        /// Each digit takes twelve flags in four groups of three, and each group starts with 1. The
-        /// table is indexed by character code minus '0'.
+        /// Each digit takes four bits, most significant first: a 0 bit is a narrow bar and a wide
+        /// space, a 1 bit a wide bar and a narrow space. The table is indexed by character code
+        /// minus '0'.
         /// </summary>
         static string[] lookupTable = new string[] {
-        /* Digit 0 */   "100100100100",
-        /* Digit 1 */   "100100100110",
-        /* Digit 2 */   "100100110100",
-        /* Digit 3 */   "100100110110",
-        /* Digit 4 */   "100110100100",
-        /* Digit 5 */   "100110100110",
-        /* Digit 6 */   "100110110100",
-        /* Digit 7 */   "100110110110",
-        /* Digit 8 */   "110100100100",
-        /* Digit 9 */   "110100100110"
+        /* Digit 0 */   "nwnwnwnw",
+        /* Digit 1 */   "nwnwnwwn",
+        /* Digit 2 */   "nwnwwnnw",
+        /* Digit 3 */   "nwnwwnwn",
+        /* Digit 4 */   "nwwnnwnw",
+        /* Digit 5 */   "nwwnnwwn",
+        /* Digit 6 */   "nwwnwnnw",
+        /* Digit 7 */   "nwwnwnwn",
+        /* Digit 8 */   "wnnwnwnw",
+        /* Digit 9 */   "wnnwnwwn"
 };
 
         MsiPlesseyCheckDigit _checkDigit;
@@ -38,21 +39,21 @@ namespace Barcodes.MsiPlessey
 			: base(parent)
 		{
             this.WideToNarrowRatio = 2.0;
-            this._checkDigit = parent.Options().MsiPlesseyOptions.CheckDigit;
-            this._showCheckDigit = parent.Options().MsiPlesseyOptions.ShowCheckDigit;
+            this._checkDigit = parent.Options.MsiPlesseyOptions.CheckDigit;
+            this._showCheckDigit = parent.Options.MsiPlesseyOptions.ShowCheckDigit;
         }
 
 		protected override bool CheckValidity()
 		{
-			return ValueHelper.ContainsAllChars(SymbolData().EncodeData(), "0123456789");
+			return ValueHelper.ContainsAllChars(SymbolData().GetCodes(), "0123456789");
 		}
 
 		protected override void PrepareData()
 		{
-			// This rebuilds the digits as text, because EncodeData holds character codes and the
+			// This rebuilds the digits as text, because GetCodes holds character codes and the
 			// check calculation reads characters.
 			StringBuilder test = new StringBuilder();
-			foreach (int i in SymbolData().EncodeData())
+			foreach (int i in SymbolData().GetCodes())
 				test.Append((char)i);
             string checkDigit = "";
             if (_checkDigit != MsiPlesseyCheckDigit.None)
@@ -67,22 +68,22 @@ namespace Barcodes.MsiPlessey
                     checkDigit += c2;
                 }
             }
-            SymbolData().ReplaceTextCharactersFilter(_checkDigit != MsiPlesseyCheckDigit.None, checkDigit, this._showCheckDigit);
+            SymbolData().AppendText(_checkDigit != MsiPlesseyCheckDigit.None, checkDigit, this._showCheckDigit);
         }
 
         protected override string Encode()
 		{
-			// The lone "B" and "W" frame the digit patterns on either side.
-			StringBuilder barCodeString = new StringBuilder("B");
+			// The start is a 1 bit; the stop is a narrow bar, a wide space and a narrow bar.
+			StringBuilder barCodeString = new StringBuilder("wn");
             List<int> filter = (_checkDigit == MsiPlesseyCheckDigit.None) ?
-                SymbolData().EncodeData() : SymbolData().DecodeDataFilter();
+                SymbolData().GetCodes() : SymbolData().GetExtendedCodes();
 
             foreach (int i in filter)
             {
                 barCodeString.Append(lookupTable[i - '0']);
             }
 
-            barCodeString.Append("W");
+            barCodeString.Append("nwn");
             return barCodeString.ToString();
 		}
 

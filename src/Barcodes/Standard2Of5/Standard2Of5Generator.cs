@@ -35,39 +35,42 @@ namespace Barcodes.Standard2Of5
 		public Standard2Of5Generator(BarcodeConfiguration.BarcodeImage parent)
 			: base(parent)
 		{
-            this.WideToNarrowRatio = parent.Options().Standard2Of5Options.WideToNarrowRatio;
-            this._addCheckDigit = parent.Options().Standard2Of5Options.AddCheckDigit;
-            this._showCheckDigit = parent.Options().Standard2Of5Options.ShowCheckDigit;
+            this.WideToNarrowRatio = parent.Options.Standard2Of5Options.WideToNarrowRatio;
+            this._addCheckDigit = parent.Options.Standard2Of5Options.AddCheckDigit;
+            this._showCheckDigit = parent.Options.Standard2Of5Options.ShowCheckDigit;
         }
 
 		protected override bool CheckValidity()
 		{
-			return ValueHelper.ContainsAllChars(SymbolData().EncodeData(), "0123456789");
+			return ValueHelper.ContainsAllChars(SymbolData().GetCodes(), "0123456789");
 		}
 
 		protected override void PrepareData()
 		{
-            SymbolData().ReplaceTextCharactersFilter(
+            SymbolData().AppendSymbol(
                 _addCheckDigit, Calculate(), this._showCheckDigit);
         }
 
         protected override string Encode()
 		{
-			// The fixed "BBBB" lead and "WWWW" tail frame every symbol, whatever digits it holds.
-			StringBuilder barCodeString = new StringBuilder("BBBB");
+			// The start is bars wide, wide, narrow and the stop bars wide, narrow, wide, with
+			// narrow spaces between; the start's last space leads into the first digit.
+			StringBuilder barCodeString = new StringBuilder("wnwnnn");
             // When a check digit is added, the filtered data includes it, so it is always encoded
             // in the bars even if ShowCheckDigit hides it from the text.
             List<int> filter = _addCheckDigit ?
-                SymbolData().DecodeDataFilter() : SymbolData().EncodeData();
+                SymbolData().GetExtendedCodes() : SymbolData().GetCodes();
 
             foreach (int i in filter)
             {
                 // A non-digit here would index outside the table, so CheckValidity must reject bad
                 // data before Encode runs.
-                barCodeString.Append(lookupTable[i - '0']);
+                // Each flag is a bar, wide for 1, followed by a narrow space.
+                foreach (char flag in lookupTable[i - '0'])
+                    barCodeString.Append(flag == '1' ? "wn" : "nn");
             }
 
-            barCodeString.Append("WWWW");
+            barCodeString.Append("wnnnw");
             return barCodeString.ToString();
 		}
 
@@ -75,7 +78,7 @@ namespace Barcodes.Standard2Of5
         {
             int sum = 0;
             bool tripleWeight = true;
-            List<int> data = SymbolData().EncodeData();
+            List<int> data = SymbolData().GetCodes();
             // Weights go 3,1,3,1 starting from the rightmost digit. For "123", 3*3 + 2*1 + 1*3 =
             // 14, giving a check digit of (10 - 4) % 10 = 6.
             for (int i = data.Count - 1; i >= 0; i--)

@@ -39,7 +39,7 @@ namespace Barcodes.UpcE {
 			// The add-on kind is fixed here from the raw text length, before any check digit is
 			// added: 10 is read as 8 digits plus 2, 13 as 8 plus 5. A 7-digit value with a
 			// supplement gives 9 or 12 and so gets no add-on.
-			switch(barcode.BarcodeData().GetText().Length)
+			switch(barcode.BarcodeData.GetResultText().Length)
 			{
 				case 10: SetAddOn(RenlaLia.Web.AddOnOptions.Add2); break;
 				case 13: SetAddOn(RenlaLia.Web.AddOnOptions.Add5); break;
@@ -99,18 +99,18 @@ namespace Barcodes.UpcE {
 				case RenlaLia.Web.AddOnOptions.Add5: add_len  = 5; break;
 			}
 
-			int datalen = SymbolData().GetText().Length;
+			int datalen = SymbolData().GetResultText().Length;
 			// The digit count alone decides whether the check digit is missing: 7 digits plus any
 			// supplement is taken as lacking it, 8 plus supplement as carrying one to be replaced,
 			// and only under the matching flag.
 			if((datalen == 7 + add_len && HasTwelveDigits()) || (datalen == 8 + add_len && HasThirteenDigits())) //Add Verify Digit if not already there
 			{
-				string shortValue = SymbolData().GetText().Substring(0, 7);
+				string shortValue = SymbolData().GetResultText().Substring(0, 7);
 				string expandedValue = ExpandToUpcA(shortValue);
 				// The check digit is computed over the 12-digit expansion, not the 7 short digits,
 				// then spliced back after the seventh digit so the supplement digits keep their
 				// place at the end.
-				SymbolData().SetText(shortValue + ComputeCheckDigit(11, expandedValue) + SymbolData().GetText().Substring(datalen - add_len), false);
+				SymbolData().Update(shortValue + ComputeCheckDigit(11, expandedValue) + SymbolData().GetResultText().Substring(datalen - add_len), false);
 			}
 		}
 
@@ -136,11 +136,11 @@ namespace Barcodes.UpcE {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override bool CheckValidity() {
-			if (!ValueHelper.IsDigitsOnly(SymbolData().GetText()))
+			if (!ValueHelper.IsDigitsOnly(SymbolData().GetResultText()))
 				return false;
 			// Only values whose first digit is 0 are accepted, since the parity lookup below does
 			// not use the leading digit.
-			if (SymbolData().GetText()[0] != '0')
+			if (SymbolData().GetResultText()[0] != '0')
 				return false;
 			int add_len = 0;
 			switch(GetAddOn())
@@ -149,7 +149,7 @@ namespace Barcodes.UpcE {
 				case RenlaLia.Web.AddOnOptions.Add5: add_len  = 5; break;
 			}
 
-			int datalen = SymbolData().GetText().Length;
+			int datalen = SymbolData().GetResultText().Length;
 			if (datalen == 7 + add_len && HasTwelveDigits())
 				return true;
 			if (datalen == 8 + add_len) {
@@ -157,16 +157,16 @@ namespace Barcodes.UpcE {
 					return true;
 				// With neither flag set, an 8-digit value is accepted only when its eighth digit
 				// matches a freshly computed check digit.
-				if (SymbolData().GetText()[7] == ComputeCheckDigit(7, null)[0])
+				if (SymbolData().GetResultText()[7] == ComputeCheckDigit(7, null)[0])
 					return true;
 			}
 			return false;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override string BCD_GetFormattedData() {
+		protected override string Encode() {
 			//Encode barcode (into binary patterns)
-			string strValue = SymbolData().GetText();
+			string strValue = SymbolData().GetResultText();
 			// By this point PrepareData and CheckValidity have ensured at least 8 digits, so index
 			// 7 holds the check digit.
 			char checkDigit = strValue[7];
@@ -218,7 +218,7 @@ namespace Barcodes.Ean13 {
 			};
 			// As in the short form, the add-on is set from the raw length: 14 means 12 digits plus
 			// 2, 17 means 12 plus 5. 11 digits with a supplement (13 or 16) gets no add-on here.
-			switch(barcode.BarcodeData().GetText().Length)
+			switch(barcode.BarcodeData.GetResultText().Length)
 			{
 				case 14: SetAddOn(RenlaLia.Web.AddOnOptions.Add2); break;
 				case 17: SetAddOn(RenlaLia.Web.AddOnOptions.Add5); break;
@@ -279,18 +279,18 @@ namespace Barcodes.Ean13 {
 				case RenlaLia.Web.AddOnOptions.Add5: add_len  = 5; break;
 			}
 
-			int datalen = SymbolData().GetText().Length;
+			int datalen = SymbolData().GetResultText().Length;
 			// 11 digits plus supplement means the check digit is missing; 12 plus supplement means
 			// it is recomputed. Either way the result is 12 digits followed by the supplement text
 			// taken from the end.
 			if((datalen == 11 + add_len && HasTwelveDigits()) ||
 					 (datalen == 12 + add_len && HasThirteenDigits()))//Add Verify Digit if not already there
-				SymbolData().SetText(SymbolData().GetText().Substring(0, 11) + ComputeCheckDigit(11, null) + SymbolData().GetText().Substring(datalen - add_len), false);
+				SymbolData().Update(SymbolData().GetResultText().Substring(0, 11) + ComputeCheckDigit(11, null) + SymbolData().GetResultText().Substring(datalen - add_len), false);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override bool CheckValidity() {
-			if (!ValueHelper.IsDigitsOnly(SymbolData().GetText()))
+			if (!ValueHelper.IsDigitsOnly(SymbolData().GetResultText()))
 				return false;
 			int add_len = 0;
 			switch(GetAddOn())
@@ -299,7 +299,7 @@ namespace Barcodes.Ean13 {
 				case RenlaLia.Web.AddOnOptions.Add5: add_len  = 5; break;
 			}
 
-			int datalen = SymbolData().GetText().Length;
+			int datalen = SymbolData().GetResultText().Length;
 
 			// Unlike the short and 8-digit forms, a 12-digit value with neither flag is rejected
 			// rather than checked against its own check digit.
@@ -312,9 +312,9 @@ namespace Barcodes.Ean13 {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override string BCD_GetFormattedData() {
+		protected override string Encode() {
 			//Encode barcode (into binary patterns)
-			string strValue = SymbolData().GetText();
+			string strValue = SymbolData().GetResultText();
 			StringBuilder tstBindata = new StringBuilder();
 			tstBindata.Append(ResourceStrings.StringTable.GetString(27424));
 
@@ -412,34 +412,34 @@ namespace Barcodes.Ean8 {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void PrepareData()//Add Verify Digit if not already there
 		{
-			int len = SymbolData().GetText().Length;
+			int len = SymbolData().GetResultText().Length;
 			// 7 digits gets a check digit appended; 8 has its last digit replaced. The result is
 			// always 8 digits.
 			if((len == 7 && HasTwelveDigits()) || (len == 8 && HasThirteenDigits()))                                         
-			SymbolData().SetText(SymbolData().GetText().Substring(0, 7) + ComputeCheckDigit(7, null), false); 
+			SymbolData().Update(SymbolData().GetResultText().Substring(0, 7) + ComputeCheckDigit(7, null), false); 
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override bool CheckValidity() {
-			if (!ValueHelper.IsDigitsOnly(SymbolData().GetText()))
+			if (!ValueHelper.IsDigitsOnly(SymbolData().GetResultText()))
 				return false;
-			if (SymbolData().GetText().Length == 7 && HasTwelveDigits())
+			if (SymbolData().GetResultText().Length == 7 && HasTwelveDigits())
 				return true;
-			if (SymbolData().GetText().Length == 8) {
+			if (SymbolData().GetResultText().Length == 8) {
 				if (HasThirteenDigits())
 					return true;
 				// An 8-digit value with neither flag passes only if its last digit already equals
 				// the computed check digit.
-				if (SymbolData().GetText()[7] == ComputeCheckDigit(7, null)[0])
+				if (SymbolData().GetResultText()[7] == ComputeCheckDigit(7, null)[0])
 					return true;
 			}
 			return false;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override string BCD_GetFormattedData() {
+		protected override string Encode() {
 			//Encode barcode (into binary patterns)
-			string strValue = SymbolData().GetText();
+			string strValue = SymbolData().GetResultText();
 			StringBuilder tstBindata = new StringBuilder();
 			tstBindata.Append(ResourceStrings.StringTable.GetString(27390));
 

@@ -142,12 +142,12 @@ namespace RenlaLia.Web
 			if ( array.Length != 6 )
 			{ return; }
 
-			AddCheckDigit = Convert.ToBoolean ( array [ 0 ] );
-			ShowCheckDigit = Convert.ToBoolean ( array [ 1 ] );
+			AddCheckDigit = System.Convert.ToBoolean ( array [ 0 ] );
+			ShowCheckDigit = System.Convert.ToBoolean ( array [ 1 ] );
 			BearerBars = ( Interleaved2Of5BearerBars ) Enum.Parse ( typeof ( Interleaved2Of5BearerBars ), array [ 2 ] );
 			BearerBarsWidth = new System.Web.UI.WebControls.Unit ( array [ 3 ] );
-			InsertLeadingZero = Convert.ToBoolean ( array [ 4 ] );
-			WideToNarrowRatio = Convert.ToDouble ( array [ 5 ] );
+			InsertLeadingZero = System.Convert.ToBoolean ( array [ 4 ] );
+			WideToNarrowRatio = System.Convert.ToDouble ( array [ 5 ] );
 		}
 	}
 

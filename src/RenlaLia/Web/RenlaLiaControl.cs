@@ -154,7 +154,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["BorderColor"];
-                return (o != null ? (Color)o : DefaultOptions.DefaultBorderColor);
+                return (o != null ? (Color)o : DefaultOptions.BorderColor);
             }
             set { ViewState["BorderColor"] = value; }
         }
@@ -256,7 +256,7 @@ namespace RenlaLia.Web
 			get 
 			{
 				return ((RotateDegrees.None == Rotate || RotateDegrees.Rotate180 == Rotate)
-								? new Unit(_drawing.ImageWidth())
+								? new Unit(_drawing.ImageWidth)
 								: new Unit(ConvertBarcodeHeightToWidth(BarcodeHeight.Value)));
 			}
 			set 
@@ -280,7 +280,7 @@ namespace RenlaLia.Web
 			{
 				return ((RotateDegrees.None == Rotate) || (RotateDegrees.Rotate180 == Rotate))
 							 ? new Unit(ConvertBarcodeHeightToWidth(BarcodeHeight.Value))
-							 : new Unit(_drawing.ImageWidth());
+							 : new Unit(_drawing.ImageWidth);
 			}
 			set 
 			{
@@ -513,7 +513,11 @@ namespace RenlaLia.Web
 
         public bool IsBarcodeValid
         {
-            get { return _drawing.UseCustomSize(); }
+            get
+            {
+                EnsureBarcodeIsValid();
+                return _drawing.UseCustomSize;
+            }
         }
 
         private float GuardBarExtension
@@ -540,6 +544,7 @@ namespace RenlaLia.Web
         /// <param name="graphics">System.Drawing.Graphics target</param>
         public void DrawOnGraphics(Graphics graphics)
         {
+            EnsureBarcodeIsValid();
             _drawing.DrawBarcode(graphics);
         }
 
@@ -554,7 +559,7 @@ namespace RenlaLia.Web
             using (Bitmap drawingBitmap = new Bitmap((int)Width.Value, (int)Height.Value))
             using (Graphics graphics = Graphics.FromImage(drawingBitmap))
             {
-                DrawOnGraphics(graphics);
+                _drawing.DrawBarcode(graphics);
                 drawingBitmap.Save(fileName, imageFormat);
             }
         }
@@ -632,8 +637,8 @@ namespace RenlaLia.Web
 
         private void SetWidth(Unit value)
         {
-            double minWidth = _drawing.ModuleCount();
-            double difference = value.Value - _drawing.ImageWidth();
+            double minWidth = _drawing.ModuleCount;
+            double difference = value.Value - _drawing.ImageWidth;
             int differenceMultiple = (int)(difference / minWidth); //difference expressed as multiple of min width
             if (differenceMultiple != 0)
             {
@@ -650,7 +655,7 @@ namespace RenlaLia.Web
 
         private double GetMiscExtraWidth()
         {
-            if ((Symbology == Symbology.Interleaved2Of5) && (Interleaved2Of5Options.BearerBars != Interleaved2Of5OptionsBearerBars.None))
+            if ((Symbology == Symbology.Interleaved2Of5) && (Interleaved2Of5Options.BearerBars != Interleaved2Of5BearerBars.None))
             {
                 return Interleaved2Of5Options.BearerBarsWidth.Value;
             }
@@ -788,7 +793,7 @@ namespace RenlaLia.Web
             string cssClass = !string.IsNullOrEmpty(this.CssClass) ? " class='" + this.CssClass + "'" : "";
             MemoryStream stream = _drawing.RenderImage();
             string outString = "<img" + alt + cssClass + " src='data:" + mime + ";base64," +
-                Convert.ToBase64String(stream.ToArray()) + "'  border='0' />";
+                System.Convert.ToBase64String(stream.ToArray()) + "'  border='0' />";
             writer.Write(outString);
         }
 
@@ -832,7 +837,7 @@ namespace RenlaLia.Web
             AppendToRequestIfValueHasChanged<int>("Dpi", this.Dpi, 96, ref request);
             AppendToRequestIfValueHasChanged<Color>("BackColor", this.BackColor, DefaultOptions.DefaultBackColor, GetColorString(this.BackColor), ref request);
             AppendToRequestIfValueHasChanged<Color>("BarcodeColor", this.BarcodeColor, DefaultOptions.DefaultForeColor, GetColorString(this.BarcodeColor), ref request);
-            AppendToRequestIfValueHasChanged<Color>("BorderColor", this.BorderColor, DefaultOptions.DefaultBorderColor, GetColorString(this.BorderColor), ref request);
+            AppendToRequestIfValueHasChanged<Color>("BorderColor", this.BorderColor, DefaultOptions.BorderColor, GetColorString(this.BorderColor), ref request);
             AppendToRequestIfValueHasChanged<Color>("BarcodeTextColor", this.BarcodeTextColor, DefaultOptions.BarColor, GetColorString(this.BarcodeTextColor), ref request);
             AppendToRequestIfValueHasChanged<Color>("BottomTextColor", this.BottomTextColor, DefaultOptions.TextColor, GetColorString(this.BottomTextColor), ref request);
             AppendToRequestIfValueHasChanged<Color>("TopTextColor", this.TopTextColor, DefaultOptions.QuietZoneColor, GetColorString(this.TopTextColor), ref request);
@@ -978,11 +983,11 @@ namespace RenlaLia.Web
             this.QuietZone = qs["QuietZone"] != null ? (Thickness)thickConverter.ConvertFromString(qs["QuietZone"])
                                                : new Thickness(DefaultOptions.OuterMargin);
 
-            this.Dpi = (qs["Dpi"] != null ? Convert.ToInt32(qs["Dpi"]) : 96);
+            this.Dpi = (qs["Dpi"] != null ? System.Convert.ToInt32(qs["Dpi"]) : 96);
 
             this.BackColor = GetColorFromString(qs["BackColor"]) ?? DefaultOptions.DefaultBackColor;
             this.BarcodeColor = GetColorFromString(qs["BarcodeColor"]) ?? DefaultOptions.DefaultForeColor;
-            this.BorderColor = GetColorFromString(qs["BorderColor"]) ?? DefaultOptions.DefaultBorderColor;
+            this.BorderColor = GetColorFromString(qs["BorderColor"]) ?? DefaultOptions.BorderColor;
             this.BarcodeTextColor = GetColorFromString(qs["BarcodeTextColor"]) ?? DefaultOptions.BarColor;
             this.TopTextColor = GetColorFromString(qs["TopTextColor"]) ?? DefaultOptions.QuietZoneColor;
             this.BottomTextColor = GetColorFromString(qs["BottomTextColor"]) ?? DefaultOptions.TextColor;
@@ -994,7 +999,7 @@ namespace RenlaLia.Web
             this.BarcodeTextPosition = GetEnumValueFromString<BarcodeTextPosition>(qs["BarcodeTextPosition"], BarcodeTextPosition.BottomCenter);
             this.BottomTextAlignment = GetEnumValueFromString<HorizontalAlignment>(qs["BottomTextAlignment"], HorizontalAlignment.Center);
             this.TopTextAlignment = GetEnumValueFromString<HorizontalAlignment>(qs["TopTextAlignment"], HorizontalAlignment.Center);
-            this.BarcodeTextVisible = qs["BarcodeTextVisible"] != null ? Convert.ToBoolean(qs["BarcodeTextVisible"]) : true;
+            this.BarcodeTextVisible = qs["BarcodeTextVisible"] != null ? System.Convert.ToBoolean(qs["BarcodeTextVisible"]) : true;
 
             this.ImageFileFormat = GetEnumValueFromString<ImageFileFormat>(qs["ImageFileFormat"], ImageFileFormat.Gif);
             this.Rotate = GetEnumValueFromString<RotateDegrees>(qs["Rotate"], RotateDegrees.None);
@@ -1062,7 +1067,7 @@ namespace RenlaLia.Web
             float w;
             float h;
 
-            if (_drawing.UseCustomSize())
+            if (_drawing.UseCustomSize)
             {
                 w = (float)Width.Value;
                 h = (float)Height.Value;
@@ -1081,9 +1086,9 @@ namespace RenlaLia.Web
         {
             base.LoadViewState(savedState);
 
-            this.Margin.LoadFromString((string)this.ViewState["Margin"]);
-            this.Padding.LoadFromString((string)this.ViewState["Padding"]);
-            this.QuietZone.LoadFromString((string)this.ViewState["QuietZone"]);
+            this.Margin.ParseValues((string)this.ViewState["Margin"]);
+            this.Padding.ParseValues((string)this.ViewState["Padding"]);
+            this.QuietZone.ParseValues((string)this.ViewState["QuietZone"]);
 
             this.CodabarOptions.DeserializeOptions((string)this.ViewState["CodabarOptions"]);
             this.Code11Options.ParseSettings((string)this.ViewState["Code11Options"]);

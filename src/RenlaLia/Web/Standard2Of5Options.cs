@@ -109,9 +109,9 @@ namespace RenlaLia.Web
             if (values.Length != 3)
                 return;
 
-            AddCheckDigit = Convert.ToBoolean(values[0]);
-            ShowCheckDigit = Convert.ToBoolean(values[1]);
-            WideToNarrowRatio = Convert.ToDouble(values[2]);
+            AddCheckDigit = System.Convert.ToBoolean(values[0]);
+            ShowCheckDigit = System.Convert.ToBoolean(values[1]);
+            WideToNarrowRatio = System.Convert.ToDouble(values[2]);
         }
     }
 }

@@ -1,0 +1,92 @@
+using System.IO;
+using System.Linq;
+using RenlaLia.Web;
+using Xunit;
+using ZXing;
+
+namespace RenlaLia.Tests
+{
+    public class Code128Tests
+    {
+        [Fact]
+        public void DefaultControlSavesItsDefaultDataAsCode128()
+        {
+            var control = new RenlaLiaControl { ImageFileFormat = ImageFileFormat.Png };
+
+            Assert.Equal("123456789012", Scan.Read(control, BarcodeFormat.CODE_128));
+        }
+
+        [Theory]
+        [InlineData(Code128Subset.Auto, "Auto 128 abc")]
+        [InlineData(Code128Subset.SubsetA, "ABC-123")]
+        [InlineData(Code128Subset.SubsetB, "abc-123")]
+        [InlineData(Code128Subset.SubsetC, "123456")]
+        public void EachSubsetEncodesDataThatFitsIt(Code128Subset subset, string data)
+        {
+            var control = new RenlaLiaControl { Barcode = data, Code128Subset = subset, ImageFileFormat = ImageFileFormat.Png };
+
+            Assert.Equal(data, Scan.Read(control, BarcodeFormat.CODE_128));
+        }
+
+        [Fact]
+        public void AutoSwitchesCodeSetsInsideOneSymbol()
+        {
+            // Lowercase (B), a run of digits (C), uppercase and a control character (A), then B.
+            string data = "ab12345678CD\u0001x";
+            var control = new RenlaLiaControl { Barcode = data, ImageFileFormat = ImageFileFormat.Png };
+
+            Assert.Equal(data, Scan.Read(control, BarcodeFormat.CODE_128));
+        }
+
+        [Fact]
+        public void Gs1128StartsWithFnc1()
+        {
+            var control = new RenlaLiaControl
+            {
+                Barcode = "0112345678901231",
+                Symbology = Symbology.Gs1128,
+                Gs1TextFormat = Gs1TextFormat.None,
+                ImageFileFormat = ImageFileFormat.Png
+            };
+
+            Assert.Equal("]C10112345678901231", Scan.Read(control, BarcodeFormat.CODE_128, gs1: true));
+            Assert.Equal("0112345678901231", Scan.HumanReadableText(control));
+        }
+
+        [Fact]
+        public void SaveToFileWritesEachImageFormat()
+        {
+            var signatures = new (ImageFileFormat Format, byte[] Magic)[]
+            {
+                (ImageFileFormat.Gif, new byte[] { 0x47, 0x49, 0x46 }),
+                (ImageFileFormat.Png, new byte[] { 0x89, 0x50, 0x4E, 0x47 }),
+                (ImageFileFormat.Jpeg, new byte[] { 0xFF, 0xD8, 0xFF }),
+            };
+            foreach (var (format, magic) in signatures)
+            {
+                var control = new RenlaLiaControl { Barcode = "FORMAT-" + format, ImageFileFormat = format };
+                string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+                control.SaveToFile(path);
+
+                byte[] bytes = File.ReadAllBytes(path);
+                Assert.Equal(magic, bytes.Take(magic.Length));
+                Assert.Equal("FORMAT-" + format, Scan.Read(control, BarcodeFormat.CODE_128));
+                File.Delete(path);
+            }
+        }
+
+        [Theory]
+        [InlineData(Code128Subset.SubsetC, "abc")]
+        [InlineData(Code128Subset.SubsetC, "12345")]
+        [InlineData(Code128Subset.SubsetA, "abc")]
+        [InlineData(Code128Subset.SubsetB, "A\u0001")]
+        [InlineData(Code128Subset.Auto, "\u00e9")]
+        public void DataOutsideTheSubsetIsInvalid(Code128Subset subset, string data)
+        {
+            var control = new RenlaLiaControl { Barcode = data, Code128Subset = subset };
+
+            Assert.False(control.IsBarcodeValid);
+        }
+    }
+}
