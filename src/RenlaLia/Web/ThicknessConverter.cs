@@ -151,7 +151,7 @@ namespace RenlaLia.Web
 				}
 				else
 				{
-					Type typeFromHandle = typeof(int);
+					Type typeFromHandle = typeof(Unit);
 					memberInfo = typeof(Thickness).GetConstructor(new Type[4]
 					{
 						typeFromHandle,

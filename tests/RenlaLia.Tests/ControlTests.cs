@@ -1,0 +1,196 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Web.UI.WebControls;
+using RenlaLia.Web;
+using Xunit;
+using ZXing;
+using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
+
+namespace RenlaLia.Tests
+{
+    public class ControlTests
+    {
+        [Fact]
+        public void DrawOnGraphicsDrawsTheCurrentBarcode()
+        {
+            var control = new RenlaLiaControl { Barcode = "ABC", Symbology = Symbology.Code39 };
+
+            using (var image = new Bitmap(300, 150))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                control.DrawOnGraphics(graphics);
+
+                Assert.Equal("ABC", Scan.Decode(image, BarcodeFormat.CODE_39));
+            }
+        }
+
+        [Fact]
+        public void LayoutOptionsKeepTheSymbolReadable()
+        {
+            foreach (BarcodeTextPosition position in Enum.GetValues(typeof(BarcodeTextPosition)))
+            {
+                var control = new RenlaLiaControl
+                {
+                    Barcode = "LAYOUT-1",
+                    ImageFileFormat = ImageFileFormat.Png,
+                    BarcodeTextPosition = position,
+                    TopText = "Top text",
+                    TopTextAlignment = HorizontalAlignment.Left,
+                    BottomText = "Bottom text",
+                    BottomTextAlignment = HorizontalAlignment.Right,
+                    TopTextColor = Color.Navy,
+                    BorderWidth = Unit.Pixel(3),
+                    BorderColor = Color.Gray,
+                    BorderDashStyle = DashStyle.Dash,
+                    Margin = new Thickness(4),
+                    Padding = new Thickness(6),
+                    QuietZone = new Thickness(15, 5),
+                    BackColor = Color.LightYellow,
+                    BarcodeColor = Color.DarkBlue,
+                    XDimension = Unit.Pixel(2),
+                    BarcodeHeight = Unit.Pixel(60),
+                };
+
+                Assert.Equal("LAYOUT-1", Scan.Read(control, BarcodeFormat.CODE_128));
+            }
+        }
+
+        [Fact]
+        public void HiddenBarcodeTextLeavesTheTextOut()
+        {
+            var visible = new RenlaLiaControl { ImageFileFormat = ImageFileFormat.Png };
+            var hidden = new RenlaLiaControl { ImageFileFormat = ImageFileFormat.Png, BarcodeTextVisible = false };
+
+            using (Bitmap visibleImage = Scan.Save(visible))
+            using (Bitmap hiddenImage = Scan.Save(hidden))
+            {
+                Assert.Equal(96, hiddenImage.Height);
+                Assert.True(visibleImage.Height > 96);
+                Assert.True(HasDarkPixelBelow(visibleImage, 96));
+                Assert.Equal("123456789012", Scan.Decode(hiddenImage, BarcodeFormat.CODE_128));
+            }
+        }
+
+        [Fact]
+        public void RotationTurnsTheImageAndSwapsWidthAndHeight()
+        {
+            var upright = new RenlaLiaControl();
+            foreach (RotateDegrees rotate in new[] { RotateDegrees.Rotate90, RotateDegrees.Rotate180, RotateDegrees.Rotate270 })
+            {
+                var control = new RenlaLiaControl { Rotate = rotate, ImageFileFormat = ImageFileFormat.Png };
+                bool quarterTurn = rotate != RotateDegrees.Rotate180;
+
+                Assert.Equal(quarterTurn ? upright.Height : upright.Width, control.Width);
+                Assert.Equal(quarterTurn ? upright.Width : upright.Height, control.Height);
+                Assert.Equal("123456789012", Scan.Read(control, BarcodeFormat.CODE_128));
+            }
+        }
+
+        [Fact]
+        public void WidthAndHeightSettersResizeTheBarcode()
+        {
+            // The default Code 128 symbol is 101 modules wide, plus 20 px of quiet zone.
+            var control = new RenlaLiaControl { ImageFileFormat = ImageFileFormat.Png };
+            Assert.Equal(121, control.Width.Value);
+
+            control.Width = Unit.Pixel(330);
+            control.Height = Unit.Pixel(200);
+
+            Assert.Equal(3, control.XDimension.Value);
+            Assert.True(control.BarcodeHeight.Value > 96 && control.BarcodeHeight.Value < 200);
+            using (Bitmap image = Scan.Save(control))
+            {
+                Assert.Equal(323, image.Width);
+                Assert.InRange(image.Height, 199, 200);
+                Assert.Equal("123456789012", Scan.Decode(image, BarcodeFormat.CODE_128));
+            }
+        }
+
+        [Fact]
+        public void OptionsConvertToTextAndToInstanceDescriptorsAndBack()
+        {
+            object[] values =
+            {
+                new CodabarOptions(CodabarStartStopChar.CharacterC, CodabarStartStopChar.CharacterD, false, 2.5),
+                new Code11Options(Code11CheckDigitOptions.Two, false),
+                new Code39Options(true, false, 2.5),
+                new Interleaved2Of5Options(true, false, Interleaved2Of5BearerBars.Rectangle, Unit.Pixel(7), false, 2.5),
+                new MsiPlesseyOptions(MsiPlesseyCheckDigit.Mod1010, false),
+                new Standard2Of5Options(true, false, 2.5),
+                new Thickness(Unit.Pixel(6)),
+            };
+            foreach (object value in values)
+            {
+                TypeConverter converter = TypeDescriptor.GetConverter(value.GetType());
+                string text = converter.ConvertToInvariantString(value);
+
+                object fromText = converter.ConvertFromInvariantString(text);
+                var descriptor = (InstanceDescriptor)converter.ConvertTo(value, typeof(InstanceDescriptor));
+                object fromDescriptor = descriptor.Invoke();
+
+                Assert.Equal(text, converter.ConvertToInvariantString(fromText));
+                Assert.Equal(text, converter.ConvertToInvariantString(fromDescriptor));
+            }
+            Assert.Equal("True,False,2.5", TypeDescriptor.GetConverter(typeof(Code39Options)).ConvertToInvariantString(values[2]));
+            Assert.Equal("6px", TypeDescriptor.GetConverter(typeof(Thickness)).ConvertToInvariantString(values[6]));
+        }
+
+        [Fact]
+        public void ConvertersReportAWrongNumberOfPartsWithTheResourceMessage()
+        {
+            foreach (Type type in new[] { typeof(CodabarOptions), typeof(Code11Options) })
+            {
+                var error = Assert.Throws<ArgumentException>(() => TypeDescriptor.GetConverter(type).ConvertFromInvariantString("A,B,C,D,E"));
+
+                Assert.StartsWith("Size of array does not match", error.Message);
+            }
+            var wrongType = Assert.Throws<ArgumentException>(() => TypeDescriptor.GetConverter(typeof(Code39Options)).ConvertToInvariantString(new Code11Options()));
+            Assert.StartsWith("Unexpected object type", wrongType.Message);
+        }
+
+        [Fact]
+        public void OptionsSurviveAPostback()
+        {
+            var first = new PostbackControl();
+            first.StartTracking();
+            first.Symbology = Symbology.Code39;
+            first.Code39Options.AddCheckDigit = true;
+            first.Margin = new Thickness(7);
+            first.Interleaved2Of5Options.BearerBars = Interleaved2Of5BearerBars.HorizontalOnly;
+            object state = first.Save();
+
+            var second = new PostbackControl();
+            second.StartTracking();
+            second.Load(state);
+
+            Assert.Equal(Symbology.Code39, second.Symbology);
+            Assert.True(second.Code39Options.AddCheckDigit);
+            Assert.Equal(new Thickness(7), second.Margin);
+            Assert.Equal(Interleaved2Of5BearerBars.HorizontalOnly, second.Interleaved2Of5Options.BearerBars);
+        }
+
+        static bool HasDarkPixelBelow(Bitmap image, int row)
+        {
+            for (int y = row; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                    if (image.GetPixel(x, y).GetBrightness() < 0.5f)
+                        return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Calls the view state members that ASP.NET calls around a postback.
+        /// </summary>
+        class PostbackControl : RenlaLiaControl
+        {
+            public void StartTracking() => TrackViewState();
+
+            public object Save() => SaveViewState();
+
+            public void Load(object state) => LoadViewState(state);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+#!/usr/bin/env bash
+# Smoke test of the three render methods through the example site as users run it: ASP.NET under
+# fastcgi-mono-server4 behind nginx on 127.0.0.1. Decodes the images with zbarimg.
+set -u
+top=$(cd "$(dirname "$0")/.." && pwd)
+port=${SMOKE_PORT:-18080}
+base="http://127.0.0.1:$port"
+work=$(mktemp -d)
+passed=0
+failed=0
+
+check() {
+  if [ "$2" = "$3" ]; then
+    passed=$((passed + 1)); echo "ok: $1"
+  else
+    failed=$((failed + 1)); echo "FAILED: $1: expected [$3], got [$2]"
+  fi
+}
+
+# Prints the content type of URL $1 and saves the body as $2.
+fetch() {
+  curl -s -m 60 -o "$2" -w '%{content_type}' "$1"
+}
+
+decode() {
+  zbarimg -q --raw "$1" 2>/dev/null
+}
+
+PORT=$port FASTCGI_PORT=${SMOKE_FASTCGI_PORT:-19000} bash "$top/example/start.sh" > "$work/site.log" 2>&1 &
+site=$!
+for _ in $(seq 1 180); do
+  curl -s -m 60 -o "$work/page.html" "$base/Default.aspx" && grep -q '</html>' "$work/page.html" && break
+  sleep 1
+done
+
+page=$(cat "$work/page.html" 2>/dev/null)
+inline=$(printf '%s' "$page" | grep -o "src='data:image/gif;base64,[^']*'" | head -n 1 | sed "s/^src='data:image\/gif;base64,//; s/'$//")
+printf '%s' "$inline" | base64 -d > "$work/inline.gif" 2>/dev/null
+check "InlineImage gives a data:image/gif image of its Barcode" "$(decode "$work/inline.gif")" "INLINE-128"
+
+handler=$(printf '%s' "$page" | grep -o "src='RenlaLia.axd?[^']*'" | head -n 1 | sed "s/^src='//; s/'$//")
+check "HttpHandler answers with image/png" "$(fetch "$base/$handler" "$work/handler.png")" "image/png"
+check "HttpHandler image carries Barcode and its Code39 check character" "$(decode "$work/handler.png")" "HANDLER-391"
+
+self=$(printf '%s' "$page" | grep -o "src='/Default.aspx?[^']*'" | head -n 1 | sed "s/^src='//; s/'$//")
+check "LinkToSelf answers with image/gif" "$(fetch "$base$self" "$work/self.gif")" "image/gif"
+check "LinkToSelf image carries its Barcode" "$(decode "$work/self.gif")" "12345678"
+
+check "invalid data answers with the placeholder image" \
+  "$(fetch "$base/RenlaLia.axd?Barcode=abc&Symbology=Interleaved2Of5" "$work/bad.gif") $(od -An -tu2 -j6 -N4 "$work/bad.gif" | xargs)" \
+  "image/gif 192 96"
+
+kill "$site"
+wait "$site"
+if [ "$failed" -gt 0 ]; then
+  cat "$work/site.log"
+fi
+rm -rf "$work"
+echo "$passed passed, $failed failed"
+[ "$failed" -eq 0 ]
