@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Linq;
 using System.Web.UI.WebControls;
 using RenlaLia.Web;
 using Xunit;
@@ -71,6 +72,21 @@ namespace RenlaLia.Tests
                 Assert.True(visibleImage.Height > 96);
                 Assert.True(HasDarkPixelBelow(visibleImage, 96));
                 Assert.Equal("123456789012", Scan.Decode(hiddenImage, BarcodeFormat.CODE_128));
+            }
+        }
+
+        [Fact]
+        public void TrialBannerIsDrawnOnTheImage()
+        {
+            // With 40 px of quiet zone above the bars, the banner 6 px from the top lies on white:
+            // its half-transparent black fill shows as grey.
+            var control = new RenlaLiaControl { ImageFileFormat = ImageFileFormat.Png, QuietZone = new Thickness(10, 40, 10, 0) };
+
+            using (Bitmap image = Scan.Save(control))
+            {
+                int grey = Enumerable.Range(0, image.Width).Count(x => image.GetPixel(x, 7).GetBrightness() is > 0.3f and < 0.7f);
+                Assert.True(grey > image.Width / 4);
+                Assert.Equal(1f, image.GetPixel(image.Width / 2, 35).GetBrightness());
             }
         }
 
