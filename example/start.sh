@@ -13,7 +13,7 @@ for package in mono-complete libgdiplus mono-fastcgi-server4 nginx-light; do
 done
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update
-  apt-get install -y "${need[@]}"
+  DEBIAN_FRONTEND=noninteractive apt-get install -y "${need[@]}"
 fi
 
 dotnet build "$site/../src/RenlaLia.csproj" -c Release -nologo -v:q

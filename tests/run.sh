@@ -10,7 +10,7 @@ for package in mono-complete libgdiplus mono-fastcgi-server4 nginx-light zbar-to
   dpkg -s "$package" >/dev/null 2>&1 || need+=("$package")
 done
 if [ ${#need[@]} -gt 0 ]; then
-  apt-get update && apt-get install -y "${need[@]}" || exit 1
+  apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y "${need[@]}" || exit 1
 fi
 
 dotnet build tests/RenlaLia.Tests/RenlaLia.Tests.csproj -c Release -nologo -v:q || exit 1
