@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using RenlaLia.Web;
@@ -71,7 +72,10 @@ namespace RenlaLia.Tests
 
                 byte[] bytes = File.ReadAllBytes(path);
                 Assert.Equal(magic, bytes.Take(magic.Length));
-                Assert.Equal("FORMAT-" + format, Scan.Read(control, BarcodeFormat.CODE_128));
+                using (var image = new Bitmap(new MemoryStream(bytes)))
+                {
+                    Assert.Equal("FORMAT-" + format, Scan.Decode(image, BarcodeFormat.CODE_128));
+                }
                 File.Delete(path);
             }
         }
