@@ -16,6 +16,10 @@
         <h2>LinkToSelf</h2>
         <rl:RenlaLiaControl ID="SelfBarcode" runat="server" RenderMethod="LinkToSelf"
             Barcode="12345678" Symbology="Interleaved2Of5" />
+        <h2>HttpHandler with Margin, Padding, QuietZone and Interleaved2Of5Options</h2>
+        <rl:RenlaLiaControl ID="HandlerOptionsBarcode" runat="server" RenderMethod="HttpHandler"
+            Barcode="12345" Symbology="Interleaved2Of5" Margin="6" Padding="4" QuietZone="12"
+            Interleaved2Of5Options="True,True,Rectangle,4,False,3" />
     </form>
 </body>
 </html>

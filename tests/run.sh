@@ -16,8 +16,9 @@ fi
 dotnet build tests/RenlaLia.Tests/RenlaLia.Tests.csproj -c Release -nologo -v:q || exit 1
 logs=$(mktemp -d)
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+# One test class at a time: libgdiplus measuring text on two threads at once can crash Mono.
 mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-  tests/RenlaLia.Tests/bin/Release/net48/RenlaLia.Tests.dll -noshadow | tee "$logs/unit.log"
+  tests/RenlaLia.Tests/bin/Release/net48/RenlaLia.Tests.dll -noshadow -parallel none | tee "$logs/unit.log"
 unit=${PIPESTATUS[0]}
 bash tests/smoke.sh | tee "$logs/smoke.log"
 smoke=${PIPESTATUS[0]}

@@ -42,6 +42,10 @@ handler=$(printf '%s' "$page" | grep -o "src='RenlaLia.axd?[^']*'" | head -n 1 |
 check "HttpHandler answers with image/png" "$(fetch "$base/$handler" "$work/handler.png")" "image/png"
 check "HttpHandler image carries Barcode and its Code39 check character" "$(decode "$work/handler.png")" "HANDLER-391"
 
+handler=$(printf '%s' "$page" | grep -o "src='RenlaLia.axd?[^']*'" | sed -n 2p | sed "s/^src='//; s/'$//")
+fetch "$base/$handler" "$work/options.gif" > /dev/null
+check "HttpHandler image keeps Margin, Padding, QuietZone and Interleaved2Of5Options" "$(decode "$work/options.gif")" "123457"
+
 self=$(printf '%s' "$page" | grep -o "src='/Default.aspx?[^']*'" | head -n 1 | sed "s/^src='//; s/'$//")
 check "LinkToSelf answers with image/gif" "$(fetch "$base$self" "$work/self.gif")" "image/gif"
 check "LinkToSelf image carries its Barcode" "$(decode "$work/self.gif")" "12345678"

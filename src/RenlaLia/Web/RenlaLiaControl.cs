@@ -978,9 +978,9 @@ namespace RenlaLia.Web
             this.XDimension = qs["XDimension"] != null ? Unit.Parse(qs["XDimension"]) : DefaultOptions.NarrowBarWidth;
 
             ThicknessConverter thickConverter = new ThicknessConverter();
-            this.Margin = (qs["Margin"] != null ? (Thickness)thickConverter.ConvertFromString(qs["Margin"]) : new Thickness(DefaultOptions.Padding));
-            this.Padding = (qs["Padding"] != null ? (Thickness)thickConverter.ConvertFromString(qs["Padding"]) : new Thickness(DefaultOptions.BorderThickness));
-            this.QuietZone = qs["QuietZone"] != null ? (Thickness)thickConverter.ConvertFromString(qs["QuietZone"])
+            this.Margin = (qs["Margin"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["Margin"]) : new Thickness(DefaultOptions.Padding));
+            this.Padding = (qs["Padding"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["Padding"]) : new Thickness(DefaultOptions.BorderThickness));
+            this.QuietZone = qs["QuietZone"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["QuietZone"])
                                                : new Thickness(DefaultOptions.OuterMargin);
 
             this.Dpi = (qs["Dpi"] != null ? System.Convert.ToInt32(qs["Dpi"]) : 96);
@@ -1043,7 +1043,7 @@ namespace RenlaLia.Web
 
 	        try
 	        {
-		        return (T)converter.ConvertFromString(propertyString);
+		        return (T)converter.ConvertFromInvariantString(propertyString);
 	        }
 	        catch (System.Exception)
 	        {
