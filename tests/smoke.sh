@@ -26,6 +26,11 @@ decode() {
   zbarimg -q --raw "$1" 2>/dev/null
 }
 
+# Prints the source of the $2-th image on the page whose source starts with $1.
+image_source() {
+  printf '%s' "$page" | grep -o "src='$1[^']*'" | sed -n "$2p" | sed "s/^src='//; s/'$//"
+}
+
 PORT=$port FASTCGI_PORT=${SMOKE_FASTCGI_PORT:-19000} bash "$top/example/start.sh" > "$work/site.log" 2>&1 &
 site=$!
 for _ in $(seq 1 180); do
@@ -34,19 +39,19 @@ for _ in $(seq 1 180); do
 done
 
 page=$(cat "$work/page.html" 2>/dev/null)
-inline=$(printf '%s' "$page" | grep -o "src='data:image/gif;base64,[^']*'" | head -n 1 | sed "s/^src='data:image\/gif;base64,//; s/'$//")
-printf '%s' "$inline" | base64 -d > "$work/inline.gif" 2>/dev/null
+inline=$(image_source 'data:image/gif;base64,' 1)
+printf '%s' "${inline#data:image/gif;base64,}" | base64 -d > "$work/inline.gif" 2>/dev/null
 check "InlineImage gives a data:image/gif image of its Barcode" "$(decode "$work/inline.gif")" "INLINE-128"
 
-handler=$(printf '%s' "$page" | grep -o "src='RenlaLia.axd?[^']*'" | head -n 1 | sed "s/^src='//; s/'$//")
+handler=$(image_source 'RenlaLia.axd?' 1)
 check "HttpHandler answers with image/png" "$(fetch "$base/$handler" "$work/handler.png")" "image/png"
 check "HttpHandler image carries Barcode and its Code39 check character" "$(decode "$work/handler.png")" "HANDLER-391"
 
-handler=$(printf '%s' "$page" | grep -o "src='RenlaLia.axd?[^']*'" | sed -n 2p | sed "s/^src='//; s/'$//")
+handler=$(image_source 'RenlaLia.axd?' 2)
 fetch "$base/$handler" "$work/options.gif" > /dev/null
 check "HttpHandler image keeps Margin, Padding, QuietZone and Interleaved2Of5Options" "$(decode "$work/options.gif")" "123457"
 
-self=$(printf '%s' "$page" | grep -o "src='/Default.aspx?[^']*'" | head -n 1 | sed "s/^src='//; s/'$//")
+self=$(image_source '/Default.aspx?' 1)
 check "LinkToSelf answers with image/gif" "$(fetch "$base$self" "$work/self.gif")" "image/gif"
 check "LinkToSelf image carries its Barcode" "$(decode "$work/self.gif")" "12345678"
 

@@ -66,17 +66,14 @@ namespace RenlaLia.Tests
             foreach (var (format, magic) in signatures)
             {
                 var control = new RenlaLiaControl { Barcode = "FORMAT-" + format, ImageFileFormat = format };
-                string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-                control.SaveToFile(path);
+                byte[] bytes = Scan.SaveBytes(control);
 
-                byte[] bytes = File.ReadAllBytes(path);
                 Assert.Equal(magic, bytes.Take(magic.Length));
                 using (var image = new Bitmap(new MemoryStream(bytes)))
                 {
                     Assert.Equal("FORMAT-" + format, Scan.Decode(image, BarcodeFormat.CODE_128));
                 }
-                File.Delete(path);
             }
         }
 

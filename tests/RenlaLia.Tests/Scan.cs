@@ -10,13 +10,18 @@ namespace RenlaLia.Tests
     /// </summary>
     static class Scan
     {
-        public static Bitmap Save(RenlaLiaControl control)
+        public static byte[] SaveBytes(RenlaLiaControl control)
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + "." + control.ImageFileFormat);
             control.SaveToFile(path);
             byte[] bytes = File.ReadAllBytes(path);
             File.Delete(path);
-            return new Bitmap(new MemoryStream(bytes));
+            return bytes;
+        }
+
+        public static Bitmap Save(RenlaLiaControl control)
+        {
+            return new Bitmap(new MemoryStream(SaveBytes(control)));
         }
 
         public static string Decode(Bitmap image, BarcodeFormat format, bool gs1 = false, bool codabarStartEnd = false)
