@@ -34,7 +34,7 @@ image_source() {
 PORT=$port FASTCGI_PORT=${SMOKE_FASTCGI_PORT:-19000} bash "$top/example/start.sh" > "$work/site.log" 2>&1 &
 site=$!
 for _ in $(seq 1 180); do
-  curl -s -m 60 -o "$work/page.html" "$base/Default.aspx" && grep -q '</html>' "$work/page.html" && break
+  curl -sf -m 60 -o "$work/page.html" "$base/Default.aspx" && grep -q '</html>' "$work/page.html" && break
   sleep 1
 done
 
