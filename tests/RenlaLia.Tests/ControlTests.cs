@@ -192,7 +192,7 @@ namespace RenlaLia.Tests
         {
             for (int y = row; y < image.Height; y++)
                 for (int x = 0; x < image.Width; x++)
-                    if (image.GetPixel(x, y).GetBrightness() < 0.5f)
+                    if (Scan.IsDark(image.GetPixel(x, y)))
                         return true;
             return false;
         }

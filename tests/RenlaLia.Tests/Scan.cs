@@ -6,7 +6,8 @@ using ZXing;
 namespace RenlaLia.Tests
 {
     /// <summary>
-    /// Saves a control's image the way a page's code calls SaveToFile, and reads it back with ZXing.
+    /// Saves a control's image the way a page's code calls SaveToFile, and reads it back with ZXing
+    /// or by its pixels.
     /// </summary>
     static class Scan
     {
@@ -40,6 +41,11 @@ namespace RenlaLia.Tests
             {
                 return Decode(image, format, gs1, codabarStartEnd);
             }
+        }
+
+        public static bool IsDark(Color color)
+        {
+            return color.GetBrightness() < 0.5f;
         }
 
         /// <summary>

@@ -75,11 +75,11 @@ namespace RenlaLia.Tests
                 // The bottom bar (4 px, under the top bar and the 96 px bars) runs under the quiet
                 // zones; the side bars close the frame.
                 int bottom = 4 + 96 + 2;
-                Assert.True(IsDark(horizontalImage.GetPixel(1, bottom)));
-                Assert.True(IsDark(horizontalImage.GetPixel(horizontalImage.Width - 2, bottom)));
-                Assert.True(IsDark(rectangleImage.GetPixel(1, 50)));
-                Assert.True(IsDark(rectangleImage.GetPixel(rectangleImage.Width - 2, 50)));
-                Assert.False(IsDark(plainImage.GetPixel(1, bottom)));
+                Assert.True(Scan.IsDark(horizontalImage.GetPixel(1, bottom)));
+                Assert.True(Scan.IsDark(horizontalImage.GetPixel(horizontalImage.Width - 2, bottom)));
+                Assert.True(Scan.IsDark(rectangleImage.GetPixel(1, 50)));
+                Assert.True(Scan.IsDark(rectangleImage.GetPixel(rectangleImage.Width - 2, 50)));
+                Assert.False(Scan.IsDark(plainImage.GetPixel(1, bottom)));
             }
         }
 
@@ -115,17 +115,12 @@ namespace RenlaLia.Tests
             Assert.False(new RenlaLiaControl { Barcode = "12A4", Symbology = Symbology.Standard2Of5 }.IsBarcodeValid);
         }
 
-        static bool IsDark(Color color)
-        {
-            return color.GetBrightness() < 0.5f;
-        }
-
         /// <summary>
         /// Widths of the bars and spaces along one row, from the first bar to the last.
         /// </summary>
         static IEnumerable<int> RunWidths(Bitmap image, int row)
         {
-            var dark = Enumerable.Range(0, image.Width).Select(x => IsDark(image.GetPixel(x, row))).ToList();
+            var dark = Enumerable.Range(0, image.Width).Select(x => Scan.IsDark(image.GetPixel(x, row))).ToList();
             int first = dark.IndexOf(true);
             int last = dark.LastIndexOf(true);
             int run = 1;
