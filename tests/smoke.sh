@@ -59,6 +59,23 @@ check "invalid data answers with the placeholder image" \
   "$(fetch "$base/RenlaLia.axd?Barcode=abc&Symbology=Interleaved2Of5" "$work/bad.gif") $(od -An -tu2 -j6 -N4 "$work/bad.gif" | xargs)" \
   "image/gif 192 96"
 
+# 20 rounds of 24 handler requests at once (nginx has 64 connections, two a request): each image
+# must carry its own Barcode.
+for round in $(seq 1 20); do
+  racing=()
+  for i in $(seq 1 24); do
+    curl -s -m 60 -o "$work/race-$round-$i.png" "$base/RenlaLia.axd?Barcode=RACE-$i&Symbology=Code39&ImageFileFormat=Png" &
+    racing+=($!)
+  done
+  wait "${racing[@]}"
+done
+mixed=0
+for image in "$work"/race-*.png; do
+  i=${image##*-}
+  [ "$(decode "$image")" = "RACE-${i%.png}" ] || mixed=$((mixed + 1))
+done
+check "concurrent HttpHandler requests each get their own Barcode" "$mixed" "0"
+
 kill "$site"
 wait "$site"
 if [ "$failed" -gt 0 ]; then

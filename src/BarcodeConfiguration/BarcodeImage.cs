@@ -132,10 +132,9 @@ namespace BarcodeConfiguration
 			}
 
 
-			// Setting Position to 0 comes before Save, so the stream is left at its end once the
-			// image is written. Callers must rewind it before reading.
+			// Position is set back to 0 once the image is written, so callers read it from the
+			// start.
 			MemoryStream ms = new MemoryStream();
-			ms.Position = 0;
 			MemoryStream retVal = ms;
 
 			// The bitmap size truncates the float width and height to whole pixels, so 192.9
@@ -147,6 +146,7 @@ namespace BarcodeConfiguration
 
 				image.Save(ms, imageFormat);
 			}
+			ms.Position = 0;
 
 			return retVal;
 		}
@@ -697,7 +697,6 @@ namespace BarcodeConfiguration
 				SizeF sizef1 = MeasureTextSize(tempFont);
 				SizeF sizef2 = MeasureTextSize(font);
 
-				int x = 0;
 				int y = 0;
 				double barCodeX = Options.XDimension.Value;
 
@@ -729,7 +728,7 @@ namespace BarcodeConfiguration
 						characterWidth = ((characterWidth - sizef1.Width) / (m.Rotation - 1));
 					}
 
-					for (int k = 0; k < m.Rotation && x < BarcodeData.GetResultText().Length; k++)
+					for (int k = 0; k < m.Rotation && y < BarcodeData.GetResultText().Length; k++)
 					{
 						char c = BarcodeData.GetResultText()[y++];
 						string s = c.ToString();
@@ -807,7 +806,7 @@ namespace BarcodeConfiguration
 					double characterWidth = ((endBarWidth - barCodeWidth) * barCodeX - textWidth) / (i - 1);
 
 					//Loop through add on barcode character positions
-					for (var j = 0; j < i && x < BarcodeData.GetResultText().Length; j++)
+					for (var j = 0; j < i && y < BarcodeData.GetResultText().Length; j++)
 					{
 						double GetGuessTotalWidth = endBarWidth - barCodeWidth;
 						double charPos = (barCodeWidth + GetGuessTotalWidth / (i + 1) * (j + 1)) * barCodeX;

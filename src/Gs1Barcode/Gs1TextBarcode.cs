@@ -22,7 +22,8 @@ namespace Gs1Barcode {
             textFormat = image.Options.Gs1TextFormat;
         }
         protected override bool CheckValidity() {
-            return base.CheckValidity();
+            // Data whose application identifiers can't be read is rejected here.
+            return base.CheckValidity() && BuildHumanReadableText();
         }
         protected override void PrepareData() {
             BuildHumanReadableText();

@@ -150,17 +150,18 @@ namespace SymbolModel
 		}
 
 		/// <summary>
-		/// A plain character maps to its char value. For "^" followed by three digits, those digits
-		/// are the code, so "^029" gives 29. An escape that this method doesn't map gives -1.
+		/// A plain character, a lone caret among them, maps to its char value. For "^" followed by
+		/// three digits, those digits are the code, so "^029" gives 29. Escape words are read in any
+		/// case. An escape that this method doesn't map gives -1.
 		/// </summary>
 		private static int GetCodeValue(string token)
 		{
-			if (token[0] != '^')
+			if (token[0] != '^' || token.Length == 1)
 			{
 				return token[0];
 			}
 			int result = -1;
-			switch (token)
+			switch (token.ToUpperInvariant())
 			{
 			case "^C40":
 			case "^C402":

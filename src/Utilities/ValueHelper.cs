@@ -148,15 +148,15 @@ namespace Utilities
         public static double MilsToInches(double value) => value / 1000d;
 
         /// <summary>
-        /// Multiplies by 4/3, so 96 becomes 128.
+        /// Multiplies by 3/4 (72 points to 96 pixels), so 96 becomes 72.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static double PixelsToPoints(double value) => value * 4d / 3d;
+        public static double PixelsToPoints(double value) => value * 3d / 4d;
 
         /// <summary>
-        /// Multiplies by 3/4, so 128 becomes 96; this is the inverse of PixelsToPoints above.
+        /// Multiplies by 4/3, so 72 becomes 96; this is the inverse of PixelsToPoints above.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static double PointsToPixels(double value) => value * 3d / 4d;
+        public static double PointsToPixels(double value) => value * 4d / 3d;
     }
 }

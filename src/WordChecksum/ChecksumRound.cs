@@ -68,15 +68,16 @@ namespace WordChecksum
             // FullAsciiPatterns.
             pattern.Append(Code39Barcode.GetCharacterPattern('*'));
             pattern.Append(ResourceStrings.StringTable.GetString(5816));
-            // When the check digit is on, it goes through the same expansion as the data values.
-            // This keeps the printed symbols consistent with the text that was summed in
-            // PrepareData.
-            List<int> values = this.GetAddCheckDigit() ? this.SymbolData().GetExtendedCodes() : this.SymbolData().GetCodes();
+            // The data values are expanded as in PrepareData. The check character, the last of
+            // the extended codes, is already a standard symbol, so it is appended unexpanded.
+            List<int> values = this.SymbolData().GetCodes();
             StringBuilder encoded = new StringBuilder();
             foreach (int value in values)
             {
                 encoded.Append(this.GetFullAsciiPattern(value));
             }
+            if (this.GetAddCheckDigit())
+                encoded.Append((char)this.SymbolData().GetExtendedCodes()[this.SymbolData().GetExtendedCodes().Count - 1]);
             // Loops over the expanded characters rather than the input values, so a value that
             // expands to two symbols produces two character patterns and two separators.
             for (int i = 0; i < encoded.Length; i++)

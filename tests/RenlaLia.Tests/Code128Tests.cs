@@ -55,6 +55,28 @@ namespace RenlaLia.Tests
         }
 
         [Fact]
+        public void Gs1128RejectsDataThatNamesNoApplicationIdentifier()
+        {
+            // Neither 05, 051 nor 0512 is an application identifier.
+            Assert.False(new RenlaLiaControl { Barcode = "0512", Symbology = Symbology.Gs1128 }.IsBarcodeValid);
+        }
+
+        [Fact]
+        public void CaretEscapesAreReadInAnyCaseAndALoneCaretIsData()
+        {
+            Assert.Equal("A^B", Scan.Read(new RenlaLiaControl { Barcode = "A^B", ImageFileFormat = ImageFileFormat.Png }, BarcodeFormat.CODE_128));
+            // "^text" is the FNC1 of "^TEXT": it ends the variable-length batch number (10).
+            var control = new RenlaLiaControl
+            {
+                Barcode = "10AB^text2112",
+                Symbology = Symbology.Gs1128,
+                Gs1TextFormat = Gs1TextFormat.None,
+                ImageFileFormat = ImageFileFormat.Png
+            };
+            Assert.Equal("]C110AB\u001d2112", Scan.Read(control, BarcodeFormat.CODE_128, gs1: true));
+        }
+
+        [Fact]
         public void SaveToFileWritesEachImageFormat()
         {
             var signatures = new (ImageFileFormat Format, byte[] Magic)[]

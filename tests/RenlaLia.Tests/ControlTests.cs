@@ -3,7 +3,10 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Web.UI.WebControls;
 using RenlaLia.Web;
 using Xunit;
@@ -26,6 +29,33 @@ namespace RenlaLia.Tests
 
                 Assert.Equal("ABC", Scan.Decode(image, BarcodeFormat.CODE_39));
             }
+        }
+
+        [Fact]
+        public void RenderImageReturnsTheImageFromItsStart()
+        {
+            var control = new RenlaLiaControl { Barcode = "INLINE", ImageFileFormat = ImageFileFormat.Png };
+
+            MemoryStream stream = new BarcodeConfiguration.BarcodeImage(control).RenderImage();
+            byte[] bytes = new byte[stream.Length];
+            stream.Read(bytes, 0, bytes.Length);
+
+            using (var image = new Bitmap(new MemoryStream(bytes)))
+            {
+                Assert.Equal("INLINE", Scan.Decode(image, BarcodeFormat.CODE_128));
+            }
+        }
+
+        [Fact]
+        public void InitRaisesTheInitEvent()
+        {
+            var control = new PostbackControl();
+            bool raised = false;
+            control.Init += (sender, e) => raised = true;
+
+            control.Initialize();
+
+            Assert.True(raised);
         }
 
         [Fact]
@@ -155,6 +185,50 @@ namespace RenlaLia.Tests
         }
 
         [Fact]
+        public void EmptyOptionTextGivesTheControlsDefaults()
+        {
+            var control = new RenlaLiaControl();
+            object[] defaults = { control.CodabarOptions, control.Code11Options, control.Code39Options,
+                control.Interleaved2Of5Options, control.MsiPlesseyOptions, control.Standard2Of5Options };
+            foreach (object value in defaults)
+            {
+                TypeConverter converter = TypeDescriptor.GetConverter(value.GetType());
+
+                Assert.Equal(converter.ConvertToInvariantString(value), converter.ConvertToInvariantString(converter.ConvertFromInvariantString("")));
+            }
+        }
+
+        [Fact]
+        public void OptionsTextReadsBackUnderADecimalCommaCulture()
+        {
+            object[] values =
+            {
+                new CodabarOptions(CodabarStartStopChar.CharacterC, CodabarStartStopChar.CharacterD, false, 2.5),
+                new Code39Options(true, false, 2.5),
+                new Interleaved2Of5Options(true, false, Interleaved2Of5BearerBars.Rectangle, Unit.Pixel(7), false, 2.5),
+                new Standard2Of5Options(true, false, 2.5),
+            };
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            var german = new CultureInfo("de-DE");
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = german;
+                foreach (object value in values)
+                {
+                    TypeConverter converter = TypeDescriptor.GetConverter(value.GetType());
+                    string text = converter.ConvertToInvariantString(value);
+
+                    Assert.Equal(text, converter.ConvertToInvariantString(converter.ConvertFromInvariantString(text)));
+                    Assert.Equal(text, converter.ConvertToInvariantString(converter.ConvertFromString(null, german, converter.ConvertToString(null, german, value))));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void ConvertersReportAWrongNumberOfPartsWithTheResourceMessage()
         {
             foreach (Type type in new[] { typeof(CodabarOptions), typeof(Code11Options) })
@@ -176,16 +250,30 @@ namespace RenlaLia.Tests
             first.Code39Options.AddCheckDigit = true;
             first.Margin = new Thickness(7);
             first.Interleaved2Of5Options.BearerBars = Interleaved2Of5BearerBars.HorizontalOnly;
-            object state = first.Save();
-
+            first.MsiPlesseyOptions.CheckDigit = MsiPlesseyCheckDigit.Mod10;
+            first.Standard2Of5Options.WideToNarrowRatio = 2.5;
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
             var second = new PostbackControl();
-            second.StartTracking();
-            second.Load(state);
+            try
+            {
+                // The postback is read under a culture with other list and decimal separators.
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                object state = first.Save();
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                second.StartTracking();
+                second.Load(state);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
 
             Assert.Equal(Symbology.Code39, second.Symbology);
             Assert.True(second.Code39Options.AddCheckDigit);
             Assert.Equal(new Thickness(7), second.Margin);
             Assert.Equal(Interleaved2Of5BearerBars.HorizontalOnly, second.Interleaved2Of5Options.BearerBars);
+            Assert.Equal(MsiPlesseyCheckDigit.Mod10, second.MsiPlesseyOptions.CheckDigit);
+            Assert.Equal(2.5, second.Standard2Of5Options.WideToNarrowRatio);
         }
 
         static bool HasDarkPixelBelow(Bitmap image, int row)
@@ -198,10 +286,12 @@ namespace RenlaLia.Tests
         }
 
         /// <summary>
-        /// Calls the view state members that ASP.NET calls around a postback.
+        /// Calls the members that ASP.NET calls at init and around a postback.
         /// </summary>
         class PostbackControl : RenlaLiaControl
         {
+            public void Initialize() => OnInit(EventArgs.Empty);
+
             public void StartTracking() => TrackViewState();
 
             public object Save() => SaveViewState();

@@ -19,7 +19,7 @@ namespace App.Models
         /// </summary>
         public string PaddedNumber()
         {
-            if (this.number <= 9)
+            if (this.number >= 0 && this.number <= 9)
             {
                 return "0" + this.number;
             }

@@ -156,8 +156,8 @@ namespace Barcodes.UpcE {
 				if (HasThirteenDigits())
 					return true;
 				// With neither flag set, an 8-digit value is accepted only when its eighth digit
-				// matches a freshly computed check digit.
-				if (SymbolData().GetResultText()[7] == ComputeCheckDigit(7, null)[0])
+				// matches the check digit computed over its 12-digit expansion, as in PrepareData.
+				if (SymbolData().GetResultText()[7] == ComputeCheckDigit(11, ExpandToUpcA(SymbolData().GetResultText().Substring(0, 7)))[0])
 					return true;
 			}
 			return false;

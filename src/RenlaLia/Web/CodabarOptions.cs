@@ -23,12 +23,10 @@ namespace RenlaLia.Web
         private bool showStartStop;
 
         /// <summary>
-        /// With this constructor the fields keep CLR defaults: ratio 0 (the clamp is bypassed),
-        /// both symbols at the enum's zero value, text display off. These differ from the
-        /// DefaultValue attributes.
+        /// Gives the values of the DefaultValue attributes: A, B, text display on, ratio 3.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public CodabarOptions() {
+        public CodabarOptions() : this(CodabarStartStopChar.CharacterA, CodabarStartStopChar.CharacterB, true, 3d) {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -116,19 +114,19 @@ namespace RenlaLia.Web
         }
 
         /// <summary>
-        /// Uses the current culture's list separator and default number formatting, so text written
-        /// under one culture may not read back under another.
+        /// Uses the invariant culture's list separator and number format, so text written under
+        /// one culture reads back under another.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         internal string SerializeOptions() {
-            string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+            string separator = CultureInfo.InvariantCulture.TextInfo.ListSeparator;
             string[] parts = new string[4];
             parts[0] = StartChar.ToString();
             parts[1] = StopChar.ToString();
             parts[2] = ShowStartStopInText.ToString();
-            parts[3] = WideToNarrowRatio.ToString();
+            parts[3] = WideToNarrowRatio.ToString(CultureInfo.InvariantCulture);
             return string.Join(separator, parts);
         }
 
@@ -144,10 +142,8 @@ namespace RenlaLia.Web
             }
             string text = value;
             string[] parts;
-            // Splits on only the first character of the list separator, which matters where that
-            // separator is longer than one character.
             char[] separators = new char[1];
-            separators[0] = CultureInfo.CurrentCulture.TextInfo.ListSeparator[0];
+            separators[0] = CultureInfo.InvariantCulture.TextInfo.ListSeparator[0];
             parts = text.Split(separators);
             // Text without exactly four parts is ignored and current values stay. Malformed parts
             // throw from Enum.Parse or Convert, and fields set before that keep their new values.
@@ -159,7 +155,7 @@ namespace RenlaLia.Web
             ShowStartStopInText = System.Convert.ToBoolean(parts[2]);
             // Goes through the property setter, so a stored ratio outside 2.25 to 3 is clamped on
             // load.
-            WideToNarrowRatio = System.Convert.ToDouble(parts[3]);
+            WideToNarrowRatio = System.Convert.ToDouble(parts[3], CultureInfo.InvariantCulture);
         }
     }
 }

@@ -70,9 +70,8 @@ namespace RenlaLia.Web
 				if(stringValue.Length == 0)
 					return new CodabarOptions();
 				
-				// The separator here is a fixed comma, not the culture's list separator used by
-				// the settings-string methods. With a culture whose decimal separator is a comma,
-				// the double field would itself split into extra pieces.
+				// The separator here is a fixed comma. The ratio is read in the invariant culture, as
+				// ConvertTo writes it, so a decimal comma never splits it into extra pieces.
 				string[] s = stringValue.Split(',');
 				EnumConverter startStopCharTypeConverter = new EnumConverter(typeof(CodabarStartStopChar));
 				BooleanConverter booleanConverter = new BooleanConverter();
@@ -85,7 +84,7 @@ namespace RenlaLia.Web
 						(CodabarStartStopChar)startStopCharTypeConverter.ConvertFromString(context, culture, s[0]),
 						(CodabarStartStopChar)startStopCharTypeConverter.ConvertFromString(context, culture, s[1]),
 						(bool)booleanConverter.ConvertFromString(context, culture, s[2]),
-						(double)doubleConverter.ConvertFromString(context, culture, s[3]));
+						(double)doubleConverter.ConvertFromString(context, CultureInfo.InvariantCulture, s[3]));
 				else
 					throw new ArgumentException(RenlaLia.Web.Convert.GetResource("StrSizeOfTheArrayDoesNotMatch"),"value");
 			}
@@ -121,7 +120,7 @@ namespace RenlaLia.Web
 				values[0] = startStopCharTypeConverter.ConvertToString(context, culture, settings.StartChar);
 				values[1] = startStopCharTypeConverter.ConvertToString(context, culture, settings.StopChar);
 				values[2] = booleanConverter.ConvertToString(context, culture, settings.ShowStartStopInText);
-				values[3] = doubleConverter.ConvertToString(context, culture, settings.WideToNarrowRatio);
+				values[3] = doubleConverter.ConvertToString(context, CultureInfo.InvariantCulture, settings.WideToNarrowRatio);
 
 				// Join uses a fixed comma to match the Split in ConvertFrom. For example,
 				// "A,B,True,2.5" has four fields.

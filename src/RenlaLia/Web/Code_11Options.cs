@@ -22,10 +22,10 @@ namespace RenlaLia.Web
 		/// Constructor. Default values are:
 		/// <pre>
 		/// CheckDigit = Code11CheckDigitOptions.None;
-		/// ShowCheckDigit = false;
+		/// ShowCheckDigit = true;
 		/// </pre>
 		/// </summary>
-		public Code11Options()
+		public Code11Options() : this(Code11CheckDigitOptions.None, true)
 		{
 		}
 
@@ -78,9 +78,9 @@ namespace RenlaLia.Web
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		internal string ToSettingsString()
 		{
-			// The output looks like "None" plus the list separator plus "False", and the separator
-			// depends on the current culture when this runs.
-			string listSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+			// The output looks like "None" plus the list separator plus "False", with the invariant
+			// culture's separator, so it reads back under any culture.
+			string listSeparator = CultureInfo.InvariantCulture.TextInfo.ListSeparator;
 			return string.Join(listSeparator, new string[] {CheckDigit.ToString(), ShowCheckDigit.ToString()});
 		}
 
@@ -99,10 +99,9 @@ namespace RenlaLia.Web
 			if(options.Length == 0)
 				return;
 			
-			// Only the first character of the culture's list separator is used for splitting. The
-			// text must be parsed under the same culture it was written with, or the field count
-			// will not be two.
-			string[] stringOptions = options.Split(CultureInfo.CurrentCulture.TextInfo.ListSeparator[0]);
+			// The invariant culture's list separator, as ToSettingsString writes it, splits the
+			// text.
+			string[] stringOptions = options.Split(CultureInfo.InvariantCulture.TextInfo.ListSeparator[0]);
 			
 			// Any field count other than two is dropped without error, and the options keep their
 			// current values.
@@ -162,8 +161,7 @@ namespace RenlaLia.Web
 				if(stringValue.Length == 0)
 					return new Code11Options();
 				
-				// The split uses a fixed comma, independent of the culture's list separator used
-				// in ToSettingsString.
+				// The split uses a fixed comma, the separator that ConvertTo writes.
 				string[] s = stringValue.Split(',');
 				BooleanConverter booleanConverter = new BooleanConverter();
 				EnumConverter checkDigitTypeConverter = new EnumConverter(typeof(Code11CheckDigitOptions));

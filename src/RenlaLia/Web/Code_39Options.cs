@@ -16,10 +16,6 @@ namespace RenlaLia.Web
 	[TypeConverter(typeof(Code39OptionsConverter))]
 	public class Code39Options
 	{
-		/// <summary>
-		/// The default constructor does not go through the WideToNarrowRatio setter, so this field
-		/// starts at 0.0 and is not clamped.
-		/// </summary>
 		double m_WideToNarrowRatio;
 		bool m_AddCheckDigit;
 		bool m_ShowCheckDigit;
@@ -28,11 +24,11 @@ namespace RenlaLia.Web
 		/// Constructor. Default values are:
 		/// <pre>
 		/// AddCheckDigit = false;
-		/// ShowCheckDigit = false;
-		/// WideToNarrowRatio = 0.0;
+		/// ShowCheckDigit = true;
+		/// WideToNarrowRatio = 3.0;
 		/// </pre>
 		/// </summary>
-		public Code39Options()
+		public Code39Options() : this(false, true, 3.0)
 		{
 		}
 
@@ -110,14 +106,13 @@ namespace RenlaLia.Web
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		internal string ToSettingsString()
 		{
-			// The ratio is formatted with the current culture. Under a culture whose decimal
-			// separator matches the first character of the list separator, the ratio would split
-			// into extra fields when parsed.
-			string listSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+			// The separator and the ratio are written in the invariant culture, so the text reads
+			// back under any culture.
+			string listSeparator = CultureInfo.InvariantCulture.TextInfo.ListSeparator;
 			return string.Join(listSeparator, new string[] {
 	                                                                AddCheckDigit.ToString(),
 	                                                                ShowCheckDigit.ToString(),
-	                                                                WideToNarrowRatio.ToString()});
+	                                                                WideToNarrowRatio.ToString(CultureInfo.InvariantCulture)});
 		}
 
 		/// <summary>
@@ -135,9 +130,8 @@ namespace RenlaLia.Web
 			if(options.Length == 0)
 				return;
 			
-			// Splitting uses the first character of the current culture's list separator, so the
-			// text must be read under the culture it was written with.
-			string[] stringOptions = options.Split(CultureInfo.CurrentCulture.TextInfo.ListSeparator[0]);
+			// Splitting uses the invariant culture's list separator, as ToSettingsString writes it.
+			string[] stringOptions = options.Split(CultureInfo.InvariantCulture.TextInfo.ListSeparator[0]);
             // Text with any field count other than three is silently ignored.
             if (stringOptions.Length != 3)
 				return;
@@ -147,7 +141,7 @@ namespace RenlaLia.Web
 			// earlier ones already changed.
 			AddCheckDigit = System.Convert.ToBoolean(stringOptions[0]);
 			ShowCheckDigit = System.Convert.ToBoolean(stringOptions[1]);
-			WideToNarrowRatio = System.Convert.ToDouble(stringOptions[2]);
+			WideToNarrowRatio = System.Convert.ToDouble(stringOptions[2], CultureInfo.InvariantCulture);
 		}
 	}
 	
@@ -185,8 +179,7 @@ namespace RenlaLia.Web
 		/// </summary>
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
-			// Null converts to a default Code39Options, whose ratio is 0.0 because the default
-			// constructor skips the setter.
+			// Null converts to a default Code39Options.
 			if(value == null)
 				return new Code39Options();
 
@@ -196,9 +189,8 @@ namespace RenlaLia.Web
 				if(stringValue.Length == 0)
 					return new Code39Options();
 
-				// A fixed comma separates the fields. The ratio is formatted with the given
-				// culture, so a comma decimal separator in that culture would give more than three
-				// pieces.
+				// A fixed comma separates the fields. The ratio is written and read in the invariant
+				// culture, so a decimal comma never gives more than three pieces.
 				string[] s = stringValue.Split(',');
 				BooleanConverter booleanConverter = new BooleanConverter();
 				DoubleConverter doubleConverter = new DoubleConverter();
@@ -213,7 +205,7 @@ namespace RenlaLia.Web
 					barCodeInstance.ShowCheckDigit = (bool)booleanConverter.ConvertFromString(context, culture, s[1]);
 					// The parsed ratio goes through the setter, so a value outside the range 2.0
 					// to 3.0 is clamped rather than rejected.
-					barCodeInstance.WideToNarrowRatio = (double)doubleConverter.ConvertFromString(context, culture, s[2]);
+					barCodeInstance.WideToNarrowRatio = (double)doubleConverter.ConvertFromString(context, CultureInfo.InvariantCulture, s[2]);
 					
 					return barCodeInstance;
 				}
@@ -247,7 +239,7 @@ namespace RenlaLia.Web
 
 				values[0] = booleanConverter.ConvertToString(context, culture, settings.AddCheckDigit);
 				values[1] = booleanConverter.ConvertToString(context, culture, settings.ShowCheckDigit);
-				values[2] = doubleConverter.ConvertToString(context, culture, settings.WideToNarrowRatio);
+				values[2] = doubleConverter.ConvertToString(context, CultureInfo.InvariantCulture, settings.WideToNarrowRatio);
 				
 				// For example, the settings produce "False,True,3" with the invariant culture.
 				return string.Join(",",values);

@@ -7,10 +7,10 @@ namespace RenlaLia.Web
 	public class Interleaved2Of5Options
 	{
 		/// <summary>
-		/// Leaves every property at the C# default for its type, false and None and 0.0, not the
-		/// values in the DefaultValue attributes.
+		/// Gives the values in the DefaultValue attributes.
 		/// </summary>
 		public Interleaved2Of5Options ( )
+			: this ( false, true, Interleaved2Of5BearerBars.None, System.Web.UI.WebControls.Unit.Pixel ( 5 ), true, 3.0 )
 		{
 		}
 
@@ -97,10 +97,6 @@ namespace RenlaLia.Web
 				}
 			}
 		}
-		/// <summary>
-		/// Starts at 0.0 because the parameterless constructor never assigns it, even though the
-		/// default value attribute gives 3.0.
-		/// </summary>
 		private double wideToNarrowRatio;
 
 
@@ -108,19 +104,17 @@ namespace RenlaLia.Web
 		[ System.ComponentModel.DesignerSerializationVisibility ( System.ComponentModel.DesignerSerializationVisibility.Hidden ) ]
 		internal string Serialize ( )
 		{
-			// The separator depends on the current culture, so a string written under one culture
-			// may not split into six parts under another.
-			string listSeparator = System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo.ListSeparator;
+			// The separator and the ratio are the invariant culture's, so the string splits into
+			// six parts under any culture.
+			string listSeparator = System.Globalization.CultureInfo.InvariantCulture.TextInfo.ListSeparator;
 
 			string [] segments = new string [6];
 			segments [0] = AddCheckDigit.ToString ( );
 			segments [1] = ShowCheckDigit.ToString ( );
 			segments [2] = BearerBars.ToString ( );
-			segments [3] = BearerBarsWidth.ToString ( );
+			segments [3] = BearerBarsWidth.ToString ( System.Globalization.CultureInfo.InvariantCulture );
 			segments [4] = InsertLeadingZero.ToString ( );
-			// The ratio is formatted in the current culture, so it may contain a decimal comma;
-			// this matters when the separator is also a comma.
-			segments [5] = WideToNarrowRatio.ToString ( );
+			segments [5] = WideToNarrowRatio.ToString ( System.Globalization.CultureInfo.InvariantCulture );
 
 			return ( String.Join ( listSeparator, segments ) );
 		}
@@ -134,10 +128,7 @@ namespace RenlaLia.Web
 			if ( value.Length == 0 )
 			{ return; }
 
-			// Only the first character of the list separator is used for splitting, while
-			// Serialize joins with the whole separator; with a multi-character separator the
-			// segment count check below fails and nothing is changed.
-			string [] array = value.Split ( System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo.ListSeparator [ 0 ] );
+			string [] array = value.Split ( System.Globalization.CultureInfo.InvariantCulture.TextInfo.ListSeparator [ 0 ] );
 			// Anything other than six segments leaves every property unchanged.
 			if ( array.Length != 6 )
 			{ return; }
@@ -145,9 +136,9 @@ namespace RenlaLia.Web
 			AddCheckDigit = System.Convert.ToBoolean ( array [ 0 ] );
 			ShowCheckDigit = System.Convert.ToBoolean ( array [ 1 ] );
 			BearerBars = ( Interleaved2Of5BearerBars ) Enum.Parse ( typeof ( Interleaved2Of5BearerBars ), array [ 2 ] );
-			BearerBarsWidth = new System.Web.UI.WebControls.Unit ( array [ 3 ] );
+			BearerBarsWidth = new System.Web.UI.WebControls.Unit ( array [ 3 ], System.Globalization.CultureInfo.InvariantCulture );
 			InsertLeadingZero = System.Convert.ToBoolean ( array [ 4 ] );
-			WideToNarrowRatio = System.Convert.ToDouble ( array [ 5 ] );
+			WideToNarrowRatio = System.Convert.ToDouble ( array [ 5 ], System.Globalization.CultureInfo.InvariantCulture );
 		}
 	}
 
@@ -211,8 +202,7 @@ namespace RenlaLia.Web
 					return ( new Interleaved2Of5Options ( ) );
 				}
 
-				// Splits on a literal comma, while ConvertTo joins with the culture list
-				// separator; these only agree where that separator is a comma.
+				// Splits on a literal comma, the invariant list separator that ConvertTo joins with.
 				string [] segments = s.Split ( ',' );
 				System.ComponentModel.BooleanConverter booleanConverter = new System.ComponentModel.BooleanConverter ( );
 				System.ComponentModel.EnumConverter bearerConverter = new System.ComponentModel.EnumConverter ( typeof ( Interleaved2Of5BearerBars ) );
@@ -225,11 +215,11 @@ namespace RenlaLia.Web
 					returnValue.AddCheckDigit = ( bool ) booleanConverter.ConvertFromString ( context, culture, segments [ 0 ] );
 					returnValue.ShowCheckDigit = ( bool ) booleanConverter.ConvertFromString ( context, culture, segments [ 1 ] );
 					returnValue.BearerBars = ( Interleaved2Of5BearerBars ) bearerConverter.ConvertFromString ( context, culture, segments [ 2 ] );
-					returnValue.BearerBarsWidth = ( System.Web.UI.WebControls.Unit ) unitConverter.ConvertFromString ( context, culture, segments [ 3 ] );
+					returnValue.BearerBarsWidth = ( System.Web.UI.WebControls.Unit ) unitConverter.ConvertFromString ( context, System.Globalization.CultureInfo.InvariantCulture, segments [ 3 ] );
 					returnValue.InsertLeadingZero = ( bool ) booleanConverter.ConvertFromString ( context, culture, segments [ 4 ] );
 					// The assignment passes through the WideToNarrowRatio setter, so out-of-range
 					// text is clamped to 2.0 or 3.0.
-					returnValue.WideToNarrowRatio = ( double ) doubleConverter.ConvertFromString ( context, culture, segments [ 5 ] );
+					returnValue.WideToNarrowRatio = ( double ) doubleConverter.ConvertFromString ( context, System.Globalization.CultureInfo.InvariantCulture, segments [ 5 ] );
 					return ( returnValue );
 				}
 				else
@@ -271,7 +261,7 @@ namespace RenlaLia.Web
 				System.ComponentModel.TypeConverter bearerConverter = System.ComponentModel.TypeDescriptor.GetConverter ( typeof ( Interleaved2Of5BearerBars ) );
 				System.ComponentModel.TypeConverter unitConverter = System.ComponentModel.TypeDescriptor.GetConverter ( typeof ( System.Web.UI.WebControls.Unit ) );
 				System.ComponentModel.TypeConverter doubleConverter = System.ComponentModel.TypeDescriptor.GetConverter ( typeof ( double ) );
-				return String.Join ( System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo.ListSeparator,
+				return String.Join ( System.Globalization.CultureInfo.InvariantCulture.TextInfo.ListSeparator,
 					new string []
 					{
 						colorConverter.ConvertToString ( context,
@@ -284,13 +274,13 @@ namespace RenlaLia.Web
 							culture,
 							color.BearerBars ),
 						unitConverter.ConvertToString ( context,
-							culture,
+							System.Globalization.CultureInfo.InvariantCulture,
 							color.BearerBarsWidth ),
 						colorConverter.ConvertToString ( context,
 							culture, 
 							color.InsertLeadingZero ),
 						doubleConverter.ConvertToString ( context, 
-							culture, 
+							System.Globalization.CultureInfo.InvariantCulture, 
 							color.WideToNarrowRatio )
 					}
 					);

@@ -21,10 +21,10 @@ namespace RenlaLia.Web
 		/// Constructor. Default values are:
 		/// <pre>
 		/// CheckDigit = MsiPlesseyCheckDigit.None;
-		/// ShowCheckDigit = false;
+		/// ShowCheckDigit = true;
 		/// </pre>
 		/// </summary>
-		public MsiPlesseyOptions()
+		public MsiPlesseyOptions() : this(MsiPlesseyCheckDigit.None, true)
 		{
 		}
 
@@ -75,10 +75,9 @@ namespace RenlaLia.Web
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		internal string ToSettingsString()
 		{
-			// The fields are joined with the current culture's list separator, so text written
-			// under one culture is split by ParseSettings using the separator of whatever culture
-			// is current at that time.
-			string listSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+			// The fields are joined with the invariant culture's list separator, so ParseSettings
+			// splits them the same way under any culture.
+			string listSeparator = CultureInfo.InvariantCulture.TextInfo.ListSeparator;
 			return string.Join(listSeparator, new string[] {CheckDigit.ToString(), ShowCheckDigit.ToString()});
 		}
 
@@ -98,8 +97,8 @@ namespace RenlaLia.Web
 			if(options.Length == 0)
 				return;
 			
-			// Only the first character of the culture's list separator is used to split the text.
-			string[] stringOptions = options.Split(CultureInfo.CurrentCulture.TextInfo.ListSeparator[0]);
+			// The invariant culture's list separator splits the text.
+			string[] stringOptions = options.Split(CultureInfo.InvariantCulture.TextInfo.ListSeparator[0]);
 
             // Text with any field count other than two is ignored without error, and both options
             // stay as they were.

@@ -41,8 +41,8 @@ namespace RenlaLia.Web
                 if (text.Length == 0)
                     return new MsiPlesseyOptions();
 
-                // The separator is always a comma, whatever the culture, unlike ToSettingsString
-                // in Standard2Of5Options. The part order must match ConvertTo.
+                // The separator is always a comma, whatever the culture. The part order must match
+                // ConvertTo.
                 string[] parts = text.Split(new char[] { ',' });
                 BooleanConverter boolConverter = new BooleanConverter();
                 EnumConverter enumConverter = new EnumConverter(typeof(MsiPlesseyCheckDigit));

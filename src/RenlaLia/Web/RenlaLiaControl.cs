@@ -44,7 +44,8 @@ namespace RenlaLia.Web
         [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
                 public bool IsReusable
         {
-            get { return true; }
+            // ProcessRequest sets this instance's properties, so each request gets its own.
+            get { return false; }
         }
 
         [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
@@ -600,6 +601,7 @@ namespace RenlaLia.Web
 
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             HandleBarcodeRequest();
         }
 

@@ -16,7 +16,7 @@ namespace RenlaLia.Web
         private bool _addCheckDigit;
         private bool _showCheckDigit;
 
-        public Standard2Of5Options()
+        public Standard2Of5Options() : this(false, true, 3d)
         {
         }
 
@@ -81,13 +81,13 @@ namespace RenlaLia.Web
         [Browsable(false)]
         internal string ToSettingsString()
         {
-            // The format depends on the culture, through both the list separator and the double
-            // format. A string saved under one culture may not read back under another.
-            string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+            // The list separator and the double format are the invariant culture's, so a string
+            // saved under one culture reads back under another.
+            string separator = CultureInfo.InvariantCulture.TextInfo.ListSeparator;
             string[] values = new string[3];
             values[0] = AddCheckDigit.ToString();
             values[1] = ShowCheckDigit.ToString();
-            values[2] = WideToNarrowRatio.ToString();
+            values[2] = WideToNarrowRatio.ToString(CultureInfo.InvariantCulture);
             return string.Join(separator, values);
         }
 
@@ -100,9 +100,7 @@ namespace RenlaLia.Web
             if (settings.Length == 0)
                 return;
 
-            // Only the first character of the separator is used. A string saved with a longer
-            // separator will not split into three parts and is ignored.
-            char[] separators = new char[] { CultureInfo.CurrentCulture.TextInfo.ListSeparator[0] };
+            char[] separators = new char[] { CultureInfo.InvariantCulture.TextInfo.ListSeparator[0] };
             string[] values = settings.Split(separators);
             // A malformed string leaves every option unchanged instead of failing. A bad boolean
             // or number part, however, still throws from Convert.
@@ -111,7 +109,7 @@ namespace RenlaLia.Web
 
             AddCheckDigit = System.Convert.ToBoolean(values[0]);
             ShowCheckDigit = System.Convert.ToBoolean(values[1]);
-            WideToNarrowRatio = System.Convert.ToDouble(values[2]);
+            WideToNarrowRatio = System.Convert.ToDouble(values[2], CultureInfo.InvariantCulture);
         }
     }
 }

@@ -40,9 +40,8 @@ namespace RenlaLia.Web
                 if (text.Length == 0)
                     return new Standard2Of5Options();
 
-                // The separator is always a comma. Whether a ratio such as 2.5 formatted by a
-                // decimal-comma culture adds an extra comma depends on the culture passed in. Such
-                // text would then split into four parts and throw.
+                // The separator is always a comma. The ratio is written and read in the invariant
+                // culture, so a ratio such as 2.5 never adds an extra comma.
                 string[] parts = text.Split(new char[] { ',' });
                 BooleanConverter boolConverter = new BooleanConverter();
                 DoubleConverter doubleConverter = new DoubleConverter();
@@ -55,7 +54,7 @@ namespace RenlaLia.Web
                     options.ShowCheckDigit = (bool)boolConverter.ConvertFromString(context, culture, parts[1]);
                     // Assigning through the property clamps an out-of-range ratio into 2.0 to 3.0
                     // instead of failing.
-                    options.WideToNarrowRatio = (double)doubleConverter.ConvertFromString(context, culture, parts[2]);
+                    options.WideToNarrowRatio = (double)doubleConverter.ConvertFromString(context, CultureInfo.InvariantCulture, parts[2]);
                     return options;
                 }
                 throw new ArgumentException("Invalid Standard2Of5Options string", "value");
@@ -80,7 +79,7 @@ namespace RenlaLia.Web
                 string[] values = new string[3];
                 values[0] = boolConverter.ConvertToString(context, culture, options.AddCheckDigit);
                 values[1] = boolConverter.ConvertToString(context, culture, options.ShowCheckDigit);
-                values[2] = doubleConverter.ConvertToString(context, culture, options.WideToNarrowRatio);
+                values[2] = doubleConverter.ConvertToString(context, CultureInfo.InvariantCulture, options.WideToNarrowRatio);
                 return string.Join(separator, values);
             }
 
