@@ -22,11 +22,11 @@ namespace Gs1Barcode {
             textFormat = image.Options.Gs1TextFormat;
         }
         protected override bool CheckValidity() {
-            // Data whose application identifiers can't be read is rejected here.
+            // Builds the human-readable text that PrepareData uses; data whose application
+            // identifiers can't be read is rejected here.
             return base.CheckValidity() && BuildHumanReadableText();
         }
         protected override void PrepareData() {
-            BuildHumanReadableText();
             SymbolData().FillPlaceholders(humanReadableText);
         }
         private bool BuildHumanReadableText() {

@@ -9,6 +9,20 @@ namespace RenlaLia.Tests
 {
     public class Code128Tests
     {
+        /// <summary>
+        /// A GS1-128 control that shows its data without application identifier text.
+        /// </summary>
+        static RenlaLiaControl Gs1128(string data)
+        {
+            return new RenlaLiaControl
+            {
+                Barcode = data,
+                Symbology = Symbology.Gs1128,
+                Gs1TextFormat = Gs1TextFormat.None,
+                ImageFileFormat = ImageFileFormat.Png
+            };
+        }
+
         [Fact]
         public void DefaultControlSavesItsDefaultDataAsCode128()
         {
@@ -42,13 +56,7 @@ namespace RenlaLia.Tests
         [Fact]
         public void Gs1128StartsWithFnc1()
         {
-            var control = new RenlaLiaControl
-            {
-                Barcode = "0112345678901231",
-                Symbology = Symbology.Gs1128,
-                Gs1TextFormat = Gs1TextFormat.None,
-                ImageFileFormat = ImageFileFormat.Png
-            };
+            var control = Gs1128("0112345678901231");
 
             Assert.Equal("]C10112345678901231", Scan.Read(control, BarcodeFormat.CODE_128, gs1: true));
             Assert.Equal("0112345678901231", Scan.HumanReadableText(control));
@@ -66,14 +74,7 @@ namespace RenlaLia.Tests
         {
             Assert.Equal("A^B", Scan.Read(new RenlaLiaControl { Barcode = "A^B", ImageFileFormat = ImageFileFormat.Png }, BarcodeFormat.CODE_128));
             // "^text" is the FNC1 of "^TEXT": it ends the variable-length batch number (10).
-            var control = new RenlaLiaControl
-            {
-                Barcode = "10AB^text2112",
-                Symbology = Symbology.Gs1128,
-                Gs1TextFormat = Gs1TextFormat.None,
-                ImageFileFormat = ImageFileFormat.Png
-            };
-            Assert.Equal("]C110AB\u001d2112", Scan.Read(control, BarcodeFormat.CODE_128, gs1: true));
+            Assert.Equal("]C110AB\u001d2112", Scan.Read(Gs1128("10AB^text2112"), BarcodeFormat.CODE_128, gs1: true));
         }
 
         [Fact]
