@@ -155,10 +155,13 @@ namespace RenlaLia.Tests
             }
         }
 
-        [Fact]
-        public void OptionsConvertToTextAndToInstanceDescriptorsAndBack()
+        /// <summary>
+        /// One value of each option type and of Thickness, none of them at its defaults, with
+        /// fractional ratios.
+        /// </summary>
+        static object[] OptionValues()
         {
-            object[] values =
+            return new object[]
             {
                 new CodabarOptions(CodabarStartStopChar.CharacterC, CodabarStartStopChar.CharacterD, false, 2.5),
                 new Code11Options(Code11CheckDigitOptions.Two, false),
@@ -168,6 +171,12 @@ namespace RenlaLia.Tests
                 new Standard2Of5Options(true, false, 2.5),
                 new Thickness(Unit.Pixel(6)),
             };
+        }
+
+        [Fact]
+        public void OptionsConvertToTextAndToInstanceDescriptorsAndBack()
+        {
+            object[] values = OptionValues();
             foreach (object value in values)
             {
                 TypeConverter converter = TypeDescriptor.GetConverter(value.GetType());
@@ -201,13 +210,7 @@ namespace RenlaLia.Tests
         [Fact]
         public void OptionsTextReadsBackUnderADecimalCommaCulture()
         {
-            object[] values =
-            {
-                new CodabarOptions(CodabarStartStopChar.CharacterC, CodabarStartStopChar.CharacterD, false, 2.5),
-                new Code39Options(true, false, 2.5),
-                new Interleaved2Of5Options(true, false, Interleaved2Of5BearerBars.Rectangle, Unit.Pixel(7), false, 2.5),
-                new Standard2Of5Options(true, false, 2.5),
-            };
+            object[] values = OptionValues();
             CultureInfo saved = Thread.CurrentThread.CurrentCulture;
             var german = new CultureInfo("de-DE");
             try
