@@ -82,8 +82,8 @@ namespace BarcodeRendering {
     }
 
     private float CalculateTextHeight() {
-      int DPI = options.Options.Dpi;
-      Font font = options.Options.BarcodeTextFont;
+      int DPI = image.Options.Dpi;
+      Font font = image.Options.BarcodeTextFont;
       // Uses the cell ascent rather than the full em, so descender space is left out of the text
       // height.
       float SizeInDocUnit = font.SizeInPoints / font.FontFamily.GetEmHeight(font.Style) * font.FontFamily.GetCellAscent(font.Style);
@@ -99,8 +99,8 @@ namespace BarcodeRendering {
       // downward shift.
       float CodeTextHeight = this.CalculateTextHeight();
 
-      float BarHeight = (float)options.Options.BarcodeHeight.Value;
-      float XDimension = (float)options.Options.XDimension.Value;
+      float BarHeight = (float)image.Options.BarcodeHeight.Value;
+      float XDimension = (float)image.Options.XDimension.Value;
       float StartX = 0;
       // Starts as true, so the first width in the encoded text is added as a rectangle.
       bool IsSpace = true;

@@ -10,7 +10,7 @@ namespace BarcodeRendering2
     /// </summary>
     abstract class BarcodeRenderer
     {
-        protected readonly BarcodeConfiguration.BarcodeImage options;
+        protected readonly BarcodeConfiguration.BarcodeImage image;
 
         private string encodedText;
         protected string EncodedText()
@@ -54,12 +54,12 @@ namespace BarcodeRendering2
 
         protected SymbolModel.CodeSequence SymbolData()
         {
-            return options.BarcodeData;
+            return image.BarcodeData;
         }
 
         protected BarcodeRenderer(BarcodeConfiguration.BarcodeImage image)
         {
-            this.options = image;
+            this.image = image;
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace BarcodeRendering2
             SetUnitCount(ComputeUnits());
             // Width is truncated to whole units after scaling, e.g. 45.5 units at an X dimension
             // of 2 gives 91, while 45.3 units gives 90.
-            SetTotalWidth((int)(UnitCount() * options.Options.XDimension.Value));
+            SetTotalWidth((int)(UnitCount() * image.Options.XDimension.Value));
             bars = BuildBars();
             return true;
         }

@@ -19,9 +19,9 @@ namespace LinearBarcodeRendering
         protected override List<RectangleF> BuildBars()
         {
             List<RectangleF> rects = new List<RectangleF>();
-            float xDimension = (float)options.Options.XDimension.Value;
+            float xDimension = (float)image.Options.XDimension.Value;
             // The height is cut to a whole number before use as a float.
-            float height = (int)options.Options.BarcodeHeight.Value;
+            float height = (int)image.Options.BarcodeHeight.Value;
             float x = 0f;
             // Elements alternate bar and space, starting with a bar; only bars become rectangles,
             // but spaces still advance x.

@@ -51,9 +51,9 @@ namespace WideNarrowBarcodeRendering
         protected override List<RectangleF> BuildBars()
         {
             List<RectangleF> rects = new List<RectangleF>();
-            float narrow = (float)options.Options.XDimension.Value;
+            float narrow = (float)image.Options.XDimension.Value;
             float wide = (float)(WideToNarrowRatio * narrow);
-            float height = (int)options.Options.BarcodeHeight.Value;
+            float height = (int)image.Options.BarcodeHeight.Value;
             float x = 0f;
             bool isBar = true;
             foreach (char c in EncodedText())
