@@ -52,7 +52,7 @@ namespace BarcodeConfiguration
 
 		public BarcodeOptions Options { get; private set; }
 
-		public bool UseCustomSize { get; set; }
+		public bool IsBarcodeValid { get; set; }
 
 		/// <summary>
 		/// EAN/UPC widths are built from the module count and the add-on text allowance. Every
@@ -87,7 +87,7 @@ namespace BarcodeConfiguration
 			double symbolWidth = ((EanUpcBarcodeBase)mEncoder).UnitCount() * Options.XDimension.Value;
 			return symbolWidth + Options.BorderWidth.Value * 2 + Options.Margin.Left.Value + Options.Margin.Right.Value
 				+ Options.Padding.Left.Value + Options.Padding.Right.Value
-				+ AddonWidthEffect() + AddonWidthEffect2();
+				+ LeftAddonWidth() + RightAddonWidth();
 		}
 		
 		#region "Constructor"
@@ -105,7 +105,7 @@ namespace BarcodeConfiguration
 			mEncoder = EncoderFactory.CreateEncoder(Options.Symbology, this);
 			// Generate decides whether the real barcode is drawn. When it returns false,
 			// DrawBarcode paints only the placeholder text.
-			UseCustomSize = mEncoder.Generate();
+			IsBarcodeValid = mEncoder.Generate();
 		}
 		#endregion
 
@@ -118,13 +118,13 @@ namespace BarcodeConfiguration
 			float imageWidth;
 			float imageHeight;
 
-			// If barcode dimensions specified, use those
-			if (UseCustomSize)
+			// A valid barcode uses its own dimensions
+			if (IsBarcodeValid)
 			{
 				imageWidth = (float)Options.Width.Value;
 				imageHeight = (float)Options.Height.Value;
 			}
-			// If not use default sizes
+			// The placeholder uses the default sizes
 			else
 			{
 				imageWidth = DefaultWidth;
@@ -135,7 +135,6 @@ namespace BarcodeConfiguration
 			// Position is set back to 0 once the image is written, so callers read it from the
 			// start.
 			MemoryStream ms = new MemoryStream();
-			MemoryStream retVal = ms;
 
 			// The bitmap size truncates the float width and height to whole pixels, so 192.9
 			// becomes 192.
@@ -148,7 +147,7 @@ namespace BarcodeConfiguration
 			}
 			ms.Position = 0;
 
-			return retVal;
+			return ms;
 		}
 		#endregion
 
@@ -171,7 +170,7 @@ namespace BarcodeConfiguration
 
 		public void DrawBarcode(Graphics g)
 		{
-			if (!UseCustomSize)
+			if (!IsBarcodeValid)
 			{
 				PaintNoBarcode(g);
 				return;
@@ -349,7 +348,7 @@ namespace BarcodeConfiguration
 		/// For EAN/UPC this offset is subtracted from the text Y positions. It lifts the digits
 		/// into the space the encoder reports for its truncated bars.
 		/// </summary>
-		double LeftGuardBearBarsHeight
+		double TruncatedBarOffset
 		{
 			get
 			{
@@ -368,7 +367,7 @@ namespace BarcodeConfiguration
 
 		PointF GetTopTextPosition(float borderWidth, SizeF topTextSize, SizeF barcodeSymbolSize)
 		{
-			float addonWidth = AddonWidthEffect();
+			float addonWidth = LeftAddonWidth();
 			float interleavedBearerBarsHeight = (float)InterleavedBearerBarsHeight;
 
 			PointF topTextPosition = new PointF();
@@ -398,8 +397,8 @@ namespace BarcodeConfiguration
 
 		PointF GetBottomTextPosition(float borderWidth, SizeF topTextSize, SizeF barcodeSymbolSize, SizeF barcodeTextSize, SizeF bottomTextSize)
 		{
-			float lineHeightAdder = (float)this.LeftGuardBearBarsHeight;
-			float addonWidth = this.AddonWidthEffect();
+			float truncatedBarOffset = (float)this.TruncatedBarOffset;
+			float addonWidth = this.LeftAddonWidth();
 			float interleavedBearerBarsWidth = (float)this.InterleavedBearerBarsWidth;
 			float interleavedBearerBarsHeight = (float)this.InterleavedBearerBarsHeight;
 			PointF bottomTextPosition = new PointF();
@@ -410,15 +409,15 @@ namespace BarcodeConfiguration
 					// The Y position stacks the border, top margin and padding, both quiet zones,
 					// the top caption, the symbol, the digits and two bearer bars, then subtracts
 					// the guard offset.
-					bottomTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + topTextSize.Height + barcodeSymbolSize.Height + barcodeTextSize.Height + interleavedBearerBarsWidth * 2 - lineHeightAdder;
+					bottomTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + topTextSize.Height + barcodeSymbolSize.Height + barcodeTextSize.Height + interleavedBearerBarsWidth * 2 - truncatedBarOffset;
 					bottomTextPosition.X = borderWidth + (float)Options.Margin.Left.Value + (float)Options.Padding.Left.Value + addonWidth + interleavedBearerBarsHeight + 0;
 					break;
 				case HorizontalAlignment.Center:
-					bottomTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + topTextSize.Height + barcodeSymbolSize.Height + barcodeTextSize.Height + interleavedBearerBarsWidth * 2 - lineHeightAdder;
+					bottomTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + topTextSize.Height + barcodeSymbolSize.Height + barcodeTextSize.Height + interleavedBearerBarsWidth * 2 - truncatedBarOffset;
 					bottomTextPosition.X = borderWidth + (float)Options.Margin.Left.Value + (float)Options.Padding.Left.Value + addonWidth + (barcodeSymbolSize.Width - bottomTextSize.Width) / 2 + interleavedBearerBarsHeight + 0;
 					break;
 				case HorizontalAlignment.Right:
-					bottomTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + topTextSize.Height + barcodeSymbolSize.Height + barcodeTextSize.Height + interleavedBearerBarsWidth * 2 - lineHeightAdder;
+					bottomTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + topTextSize.Height + barcodeSymbolSize.Height + barcodeTextSize.Height + interleavedBearerBarsWidth * 2 - truncatedBarOffset;
 					bottomTextPosition.X = borderWidth + (float)Options.Margin.Left.Value + (float)Options.Padding.Left.Value + addonWidth + barcodeSymbolSize.Width - bottomTextSize.Width + interleavedBearerBarsHeight + 0;
 					break;
 			}
@@ -428,7 +427,7 @@ namespace BarcodeConfiguration
 
 		PointF GetBarcodeTextPosition(float borderWidth, SizeF topTextSize, SizeF barcodeSymbolSize, SizeF barcodeTextSize)
 		{
-			float leftGuardBarHeight = (float)this.LeftGuardBearBarsHeight;
+			float truncatedBarOffset = (float)this.TruncatedBarOffset;
 			float interleavedBearerBarsWidth = (float)this.InterleavedBearerBarsWidth;
 			float interleavedBearerBarsHeight = (float)this.InterleavedBearerBarsHeight;
 
@@ -439,16 +438,16 @@ namespace BarcodeConfiguration
 				case BarcodeTextPosition.BottomLeft:
 					// The bottom positions put the digits right under the symbol. The top
 					// positions put them right under the top caption.
-					barcodeTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + topTextSize.Height + (interleavedBearerBarsWidth * 2) + (float)Options.QuietZone.Bottom.Value + barcodeSymbolSize.Height - leftGuardBarHeight;
+					barcodeTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + topTextSize.Height + (interleavedBearerBarsWidth * 2) + (float)Options.QuietZone.Bottom.Value + barcodeSymbolSize.Height - truncatedBarOffset;
 					barcodeTextPosition.X = borderWidth + (float)Options.Margin.Left.Value + (float)Options.Padding.Left.Value + (float)Options.QuietZone.Left.Value + interleavedBearerBarsHeight;
 
 					break;
 				case BarcodeTextPosition.BottomCenter:
-					barcodeTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + barcodeSymbolSize.Height + topTextSize.Height + (interleavedBearerBarsWidth * 2) - leftGuardBarHeight;
+					barcodeTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + barcodeSymbolSize.Height + topTextSize.Height + (interleavedBearerBarsWidth * 2) - truncatedBarOffset;
 					barcodeTextPosition.X = borderWidth + (float)Options.Margin.Left.Value + (float)Options.Padding.Left.Value + (float)Options.QuietZone.Left.Value + (barcodeSymbolSize.Width - barcodeTextSize.Width) / 2 + interleavedBearerBarsHeight;
 					break;
 				case BarcodeTextPosition.BottomRight:
-					barcodeTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + barcodeSymbolSize.Height + topTextSize.Height + (interleavedBearerBarsWidth * 2) - leftGuardBarHeight;
+					barcodeTextPosition.Y = borderWidth + (float)Options.Margin.Top.Value + (float)Options.Padding.Top.Value + (float)Options.QuietZone.Top.Value + (float)Options.QuietZone.Bottom.Value + barcodeSymbolSize.Height + topTextSize.Height + (interleavedBearerBarsWidth * 2) - truncatedBarOffset;
 					barcodeTextPosition.X = borderWidth + (float)Options.Margin.Left.Value + (float)Options.Padding.Left.Value + (float)Options.QuietZone.Left.Value + barcodeSymbolSize.Width - barcodeTextSize.Width + interleavedBearerBarsHeight;
 					break;
 				case BarcodeTextPosition.TopLeft:
@@ -480,8 +479,8 @@ namespace BarcodeConfiguration
 				float AddOnWidth = 0;
 				if ((mEncoder is EanUpcBarcodeBase) && Options.Symbology != Symbology.Ean8)
 				{
-					float LineHeight = (float)(((EanUpcBarcodeBase)mEncoder).GetQuietMargin() * Options.XDimension.Value);
-					AddOnWidth = MeasureTextSize(Options.BarcodeTextFont).Width + LineHeight - 2;
+					float quietMarginWidth = (float)(((EanUpcBarcodeBase)mEncoder).GetQuietMargin() * Options.XDimension.Value);
+					AddOnWidth = MeasureTextSize(Options.BarcodeTextFont).Width + quietMarginWidth - 2;
 				}
 				return AddOnWidth;
 			}
@@ -492,7 +491,7 @@ namespace BarcodeConfiguration
 		{
 			float interleavedBearerBarsWidth = (float)this.InterleavedBearerBarsWidth;
 			float interleavedBearerBarsHeight = (float)this.InterleavedBearerBarsHeight;
-			float addonWidth = this.AddonWidthEffect();
+			float addonWidth = this.LeftAddonWidth();
 
 			PointF barcodePosition = new PointF();
 
@@ -622,20 +621,18 @@ namespace BarcodeConfiguration
 		/// The left allowance is whichever is larger, the left quiet zone or the add-on text room.
 		/// A quiet zone of 10 with 14 of text room gives 14.
 		/// </summary>
-		float AddonWidthEffect()
+		float LeftAddonWidth()
 		{
-			float AddOnWidth = AddonSizeAdder;
-			return Math.Max((float)Options.QuietZone.Left.Value, +AddOnWidth);
+			return Math.Max((float)Options.QuietZone.Left.Value, AddonSizeAdder);
 		}
 
 		/// <summary>
-		/// This mirrors AddonWidthEffect for the right quiet zone. It is used only in the EAN image
+		/// This mirrors LeftAddonWidth for the right quiet zone. It is used only in the EAN image
 		/// width.
 		/// </summary>
-		float AddonWidthEffect2()
+		float RightAddonWidth()
 		{
-			float AddOnWidth = AddonSizeAdder;
-			return Math.Max((float)Options.QuietZone.Right.Value, +AddOnWidth);
+			return Math.Max((float)Options.QuietZone.Right.Value, AddonSizeAdder);
 		}
 
 		void DrawBarcodeText(Graphics g, PointF barcodeTextPosition, PointF barCodePosition)
@@ -808,8 +805,8 @@ namespace BarcodeConfiguration
 					//Loop through add on barcode character positions
 					for (var j = 0; j < i && y < BarcodeData.GetResultText().Length; j++)
 					{
-						double GetGuessTotalWidth = endBarWidth - barCodeWidth;
-						double charPos = (barCodeWidth + GetGuessTotalWidth / (i + 1) * (j + 1)) * barCodeX;
+						double addOnSpan = endBarWidth - barCodeWidth;
+						double charPos = (barCodeWidth + addOnSpan / (i + 1) * (j + 1)) * barCodeX;
 						if (characterWidth > 0)
 							charPos = barCodeWidth * barCodeX + textWidth / 2 + characterWidth * j;
 

@@ -517,7 +517,7 @@ namespace RenlaLia.Web
             get
             {
                 EnsureBarcodeIsValid();
-                return _drawing.UseCustomSize;
+                return _drawing.IsBarcodeValid;
             }
         }
 
@@ -1069,7 +1069,7 @@ namespace RenlaLia.Web
             float w;
             float h;
 
-            if (_drawing.UseCustomSize)
+            if (_drawing.IsBarcodeValid)
             {
                 w = (float)Width.Value;
                 h = (float)Height.Value;
