@@ -697,14 +697,14 @@ namespace BarcodeConfiguration
 				int y = 0;
 				double barCodeX = Options.XDimension.Value;
 
-				// Each element takes m.Rotation characters from BarcodeData's text in order. The
+				// Each element takes m.CharacterCount characters from BarcodeData's text in order. The
 				// shared index y keeps running into the add-on loop, so the add-on digits must
 				// follow the main digits in the text.
 				foreach (BarSegment m in addOn.GetElements())
 				{
 					SizeF SizeTemp;
 					Font font2;
-					if (m.StopChar == 'S')
+					if (m.FontSize == 'S')
 					{
 						SizeTemp = sizef2;
 						font2 = font;
@@ -715,33 +715,33 @@ namespace BarcodeConfiguration
 						font2 = tempFont;
 					}
 					double characterWidth = 0;
-					if (m.Rotation > 1)
+					if (m.CharacterCount > 1)
 					{
 						// When an element holds several characters, they are spread across its
 						// span in modules. For example, a span of 42 modules at X=1, a digit width
 						// of 7 and 6 characters gives (42-7)/5 = 7 per step.
-						characterWidth = (m.YPosition - m.XPosition) * barCodeX;
+						characterWidth = (m.EndModule - m.StartModule) * barCodeX;
 						//find the character size per barcode spacing
-						characterWidth = ((characterWidth - sizef1.Width) / (m.Rotation - 1));
+						characterWidth = ((characterWidth - sizef1.Width) / (m.CharacterCount - 1));
 					}
 
-					for (int k = 0; k < m.Rotation && y < BarcodeData.GetResultText().Length; k++)
+					for (int k = 0; k < m.CharacterCount && y < BarcodeData.GetResultText().Length; k++)
 					{
 						char c = BarcodeData.GetResultText()[y++];
 						string s = c.ToString();
 
-						double charSpaceBarcode = (m.YPosition - m.XPosition);
+						double charSpaceBarcode = (m.EndModule - m.StartModule);
 						// Without that spread, characters are placed at equal fractions of the
-						// span, at (k+1)/(Rotation+1).
-						double txtPos = (m.XPosition + ((charSpaceBarcode) / (m.Rotation + 1) * (k + 1))) * barCodeX;
+						// span, at (k+1)/(CharacterCount+1).
+						double txtPos = (m.StartModule + ((charSpaceBarcode) / (m.CharacterCount + 1) * (k + 1))) * barCodeX;
 						if (characterWidth > 0)
-							txtPos = m.XPosition * barCodeX + SizeTemp.Width / 2 + characterWidth * k;
+							txtPos = m.StartModule * barCodeX + SizeTemp.Width / 2 + characterWidth * k;
 
 						if (addOn.GetElementCount() > 0)
 						{
-							// StartChar sets the horizontal anchor of the digit. Any value other
+							// Anchor sets the horizontal anchor of the digit. Any value other
 							// than R, L or C throws.
-							switch (m.StartChar)
+							switch (m.Anchor)
 							{
 								case 'R':
 									break;

@@ -52,9 +52,9 @@ namespace EanUpcBarcodes {
     public Ean13Barcode(BarcodeImage image)
       : base(image) {
       elements = new BarSegment[] {
-        new BarSegment() { XPosition = 0.0, YPosition = 0.0, Rotation = 1, StartChar = 'R', StopChar = 'N' },
-        new BarSegment() { XPosition = 9.0, YPosition = 50.0, Rotation = 6, StartChar = 'C', StopChar = 'N' },
-        new BarSegment() { XPosition = 55.0, YPosition = 96.0, Rotation = 6, StartChar = 'C', StopChar = 'N' }
+        new BarSegment() { StartModule = 0.0, EndModule = 0.0, CharacterCount = 1, Anchor = 'R', FontSize = 'N' },
+        new BarSegment() { StartModule = 9.0, EndModule = 50.0, CharacterCount = 6, Anchor = 'C', FontSize = 'N' },
+        new BarSegment() { StartModule = 55.0, EndModule = 96.0, CharacterCount = 6, Anchor = 'C', FontSize = 'N' }
       };
       leadDigitParities = new string[] {
         StringTable.GetString(27196), StringTable.GetString(27212), StringTable.GetString(27228), StringTable.GetString(27244), StringTable.GetString(27260),

@@ -10,11 +10,14 @@ namespace Geometry
     /// </summary>
     internal struct BarSegment
     {
-        public double XPosition;
-        public double YPosition;
-        public int Rotation;
+        // The span of human-readable text, in modules, and how many characters it holds.
+        public double StartModule;
+        public double EndModule;
+        public int CharacterCount;
 
-        public char StartChar;
-        public char StopChar;
+        // 'R', 'L' or 'C': where each character sits against its position; 'S' takes the smaller
+        // font, 'N' the normal one.
+        public char Anchor;
+        public char FontSize;
     }
 }

@@ -20,9 +20,9 @@ namespace Barcodes.UpcE {
 			// Each segment places a piece of the human-readable text; the middle one spans the six
 			// data digits.
 			_elements = new BarSegment[]{
-				new BarSegment(){ XPosition = 0, YPosition = 0, Rotation = 1, StartChar = 'R', StopChar = 'S' },
-				new BarSegment(){ XPosition = 6, YPosition = 47, Rotation = 6, StartChar = 'C', StopChar = 'N' },
-				new BarSegment(){ XPosition = 57, YPosition = 57, Rotation = 1, StartChar = 'L', StopChar = 'S' }
+				new BarSegment(){ StartModule = 0, EndModule = 0, CharacterCount = 1, Anchor = 'R', FontSize = 'S' },
+				new BarSegment(){ StartModule = 6, EndModule = 47, CharacterCount = 6, Anchor = 'C', FontSize = 'N' },
+				new BarSegment(){ StartModule = 57, EndModule = 57, CharacterCount = 1, Anchor = 'L', FontSize = 'S' }
 			};
 			_parityPatterns = new string[]{
 				ResourceStrings.StringTable.GetString(27458),
@@ -211,10 +211,10 @@ namespace Barcodes.Ean13 {
 			// One text segment per side of the first digit, another per half of the symbol, and a
 			// final one after the end pattern.
 			_elements = new BarSegment[]{
-				new BarSegment(){ XPosition = 0, YPosition = 0, Rotation = 1, StartChar = 'R', StopChar = 'S' },
-				new BarSegment(){ XPosition = 15, YPosition = 49, Rotation = 5, StartChar = 'C', StopChar = 'N' },
-				new BarSegment(){ XPosition = 54, YPosition = 88, Rotation = 5, StartChar = 'C', StopChar = 'N' },
-				new BarSegment(){ XPosition = 105, YPosition = 105, Rotation = 1, StartChar = 'L', StopChar = 'S' }
+				new BarSegment(){ StartModule = 0, EndModule = 0, CharacterCount = 1, Anchor = 'R', FontSize = 'S' },
+				new BarSegment(){ StartModule = 15, EndModule = 49, CharacterCount = 5, Anchor = 'C', FontSize = 'N' },
+				new BarSegment(){ StartModule = 54, EndModule = 88, CharacterCount = 5, Anchor = 'C', FontSize = 'N' },
+				new BarSegment(){ StartModule = 105, EndModule = 105, CharacterCount = 1, Anchor = 'L', FontSize = 'S' }
 			};
 			// As in the short form, the add-on is set from the raw length: 14 means 12 digits plus
 			// 2, 17 means 12 plus 5. 11 digits with a supplement (13 or 16) gets no add-on here.
@@ -357,8 +357,8 @@ namespace Barcodes.Ean8 {
 		public Ean8Barcode(BarcodeConfiguration.BarcodeImage barcode) : base(barcode)
 		{
 			_elements = new BarSegment[]{
-				new BarSegment(){ XPosition = 4, YPosition = 31, Rotation = 4, StartChar = 'C', StopChar = 'N' },
-				new BarSegment(){ XPosition = 36, YPosition = 63, Rotation = 4, StartChar = 'C', StopChar = 'N' }
+				new BarSegment(){ StartModule = 4, EndModule = 31, CharacterCount = 4, Anchor = 'C', FontSize = 'N' },
+				new BarSegment(){ StartModule = 36, EndModule = 63, CharacterCount = 4, Anchor = 'C', FontSize = 'N' }
 			};
 		}
 
