@@ -31,9 +31,9 @@ namespace OptionDefaults
         /// </summary>
         public static Color DefaultForeColor;
 
-        public static readonly Color BarColor;
+        public static readonly Color BarcodeTextColor;
 
-        public static readonly Font TextFont;
+        public static readonly Font BarcodeTextFont;
 
         public static readonly Unit BorderWidth;
 
@@ -41,21 +41,21 @@ namespace OptionDefaults
 
         public static readonly Unit MarginWidth;
 
-        public static readonly Color TextColor;
+        public static readonly Color BottomTextColor;
 
-        public static readonly Font SmallTextFont;
+        public static readonly Font BottomTextFont;
 
-        public static readonly Thickness OuterMargin;
+        public static readonly Thickness QuietZone;
 
-        public static readonly Color QuietZoneColor;
+        public static readonly Color TopTextColor;
 
-        public static readonly Font LargeTextFont;
+        public static readonly Font TopTextFont;
 
         public static readonly Unit NarrowBarWidth;
 
-        public static readonly Thickness Padding;
+        public static readonly Thickness Margin;
 
-        public static readonly Thickness BorderThickness;
+        public static readonly Thickness Padding;
 
         public static readonly Unit DefaultWidth;
 
@@ -78,19 +78,19 @@ namespace OptionDefaults
             Standard2Of5Defaults = new Standard2Of5Options(false, true, 3d);
             DefaultBackColor = Color.White;
             DefaultForeColor = Color.Black;
-            BarColor = Color.Black;
-            TextFont = new Font(ResourceStrings.StringTable.GetString(44), 10f);
+            BarcodeTextColor = Color.Black;
+            BarcodeTextFont = new Font(ResourceStrings.StringTable.GetString(44), 10f);
             BorderWidth = new Unit(3d);
             BorderColor = Color.Black;
             MarginWidth = new Unit(0d);
-            TextColor = Color.Black;
-            SmallTextFont = new Font(ResourceStrings.StringTable.GetString(58), 10f);
-            OuterMargin = new Thickness(10, 0);
-            QuietZoneColor = Color.Black;
-            LargeTextFont = new Font(ResourceStrings.StringTable.GetString(72), 10f);
+            BottomTextColor = Color.Black;
+            BottomTextFont = new Font(ResourceStrings.StringTable.GetString(58), 10f);
+            QuietZone = new Thickness(10, 0);
+            TopTextColor = Color.Black;
+            TopTextFont = new Font(ResourceStrings.StringTable.GetString(72), 10f);
             NarrowBarWidth = new Unit(1d, UnitType.Pixel);
+            Margin = new Thickness(0);
             Padding = new Thickness(0);
-            BorderThickness = new Thickness(0);
             // 192 by 96 pixels is 2 by 1 inches at the 96 pixels per inch used in ValueHelper; the
             // maximum width matches the default width.
             DefaultWidth = new Unit(192d, UnitType.Pixel);

@@ -177,7 +177,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["BarcodeTextColor"];
-                return (o != null ? (Color)o : DefaultOptions.BarColor);
+                return (o != null ? (Color)o : DefaultOptions.BarcodeTextColor);
             }
             set { ViewState["BarcodeTextColor"] = value; }
         }
@@ -188,7 +188,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["BottomTextColor"];
-                return (o != null ? (Color)o : DefaultOptions.TextColor);
+                return (o != null ? (Color)o : DefaultOptions.BottomTextColor);
             }
             set { ViewState["BottomTextColor"] = value; }
         }
@@ -199,7 +199,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["TopTextColor"];
-                return (o != null ? (Color)o : DefaultOptions.QuietZoneColor);
+                return (o != null ? (Color)o : DefaultOptions.TopTextColor);
             }
             set { ViewState["TopTextColor"] = value; }
         }
@@ -210,7 +210,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["BarcodeTextFont"];
-                return (o != null ? (Font)o : DefaultOptions.TextFont);
+                return (o != null ? (Font)o : DefaultOptions.BarcodeTextFont);
             }
             set { ViewState["BarcodeTextFont"] = value; }
         }
@@ -221,7 +221,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["BottomTextFont"];
-                return (o != null ? (Font)o : DefaultOptions.SmallTextFont);
+                return (o != null ? (Font)o : DefaultOptions.BottomTextFont);
             }
             set { ViewState["BottomTextFont"] = value; }
         }
@@ -232,7 +232,7 @@ namespace RenlaLia.Web
             get
             {
                 object o = ViewState["TopTextFont"];
-                return (o != null ? (Font)o : DefaultOptions.LargeTextFont);
+                return (o != null ? (Font)o : DefaultOptions.TopTextFont);
             }
             set { ViewState["TopTextFont"] = value; }
         }
@@ -833,19 +833,19 @@ namespace RenlaLia.Web
             AppendToRequestIfValueHasChanged<Unit>("BorderWidth", this.BorderWidth, DefaultOptions.MarginWidth, ref request);
             AppendToRequestIfValueHasChanged<Unit>("BarcodeHeight", this.BarcodeHeight, DefaultOptions.DefaultHeight, ref request);
             AppendToRequestIfValueHasChanged<Unit>("XDimension", this.XDimension, DefaultOptions.NarrowBarWidth, ref request);
-            AppendToRequestIfValueHasChanged<Thickness>("Margin", this.Margin, DefaultOptions.Padding, ref request);
-            AppendToRequestIfValueHasChanged<Thickness>("Padding", this.Padding, DefaultOptions.BorderThickness, ref request);
-            AppendToRequestIfValueHasChanged<Thickness>("QuietZone", this.QuietZone, DefaultOptions.OuterMargin, ref request);
+            AppendToRequestIfValueHasChanged<Thickness>("Margin", this.Margin, DefaultOptions.Margin, ref request);
+            AppendToRequestIfValueHasChanged<Thickness>("Padding", this.Padding, DefaultOptions.Padding, ref request);
+            AppendToRequestIfValueHasChanged<Thickness>("QuietZone", this.QuietZone, DefaultOptions.QuietZone, ref request);
             AppendToRequestIfValueHasChanged<int>("Dpi", this.Dpi, 96, ref request);
             AppendToRequestIfValueHasChanged<Color>("BackColor", this.BackColor, DefaultOptions.DefaultBackColor, GetColorString(this.BackColor), ref request);
             AppendToRequestIfValueHasChanged<Color>("BarcodeColor", this.BarcodeColor, DefaultOptions.DefaultForeColor, GetColorString(this.BarcodeColor), ref request);
             AppendToRequestIfValueHasChanged<Color>("BorderColor", this.BorderColor, DefaultOptions.BorderColor, GetColorString(this.BorderColor), ref request);
-            AppendToRequestIfValueHasChanged<Color>("BarcodeTextColor", this.BarcodeTextColor, DefaultOptions.BarColor, GetColorString(this.BarcodeTextColor), ref request);
-            AppendToRequestIfValueHasChanged<Color>("BottomTextColor", this.BottomTextColor, DefaultOptions.TextColor, GetColorString(this.BottomTextColor), ref request);
-            AppendToRequestIfValueHasChanged<Color>("TopTextColor", this.TopTextColor, DefaultOptions.QuietZoneColor, GetColorString(this.TopTextColor), ref request);
-            AppendToRequestIfValueHasChanged<Font>("BarcodeTextFont", this.BarcodeTextFont, DefaultOptions.TextFont, GetFontString(this.BarcodeTextFont), ref request);
-            AppendToRequestIfValueHasChanged<Font>("BottomTextFont", this.BottomTextFont, DefaultOptions.SmallTextFont, GetFontString(this.BottomTextFont), ref request);
-            AppendToRequestIfValueHasChanged<Font>("TopTextFont", this.TopTextFont, DefaultOptions.LargeTextFont, GetFontString(this.TopTextFont), ref request);
+            AppendToRequestIfValueHasChanged<Color>("BarcodeTextColor", this.BarcodeTextColor, DefaultOptions.BarcodeTextColor, GetColorString(this.BarcodeTextColor), ref request);
+            AppendToRequestIfValueHasChanged<Color>("BottomTextColor", this.BottomTextColor, DefaultOptions.BottomTextColor, GetColorString(this.BottomTextColor), ref request);
+            AppendToRequestIfValueHasChanged<Color>("TopTextColor", this.TopTextColor, DefaultOptions.TopTextColor, GetColorString(this.TopTextColor), ref request);
+            AppendToRequestIfValueHasChanged<Font>("BarcodeTextFont", this.BarcodeTextFont, DefaultOptions.BarcodeTextFont, GetFontString(this.BarcodeTextFont), ref request);
+            AppendToRequestIfValueHasChanged<Font>("BottomTextFont", this.BottomTextFont, DefaultOptions.BottomTextFont, GetFontString(this.BottomTextFont), ref request);
+            AppendToRequestIfValueHasChanged<Font>("TopTextFont", this.TopTextFont, DefaultOptions.TopTextFont, GetFontString(this.TopTextFont), ref request);
             AppendToRequestIfValueHasChanged<BarcodeTextPosition>("BarcodeTextPosition", this.BarcodeTextPosition, BarcodeTextPosition.BottomCenter, ref request);
             AppendToRequestIfValueHasChanged<HorizontalAlignment>("BottomTextAlignment", this.BottomTextAlignment, HorizontalAlignment.Center, ref request);
             AppendToRequestIfValueHasChanged<HorizontalAlignment>("TopTextAlignment", this.TopTextAlignment, HorizontalAlignment.Center, ref request);
@@ -980,23 +980,23 @@ namespace RenlaLia.Web
             this.XDimension = qs["XDimension"] != null ? Unit.Parse(qs["XDimension"]) : DefaultOptions.NarrowBarWidth;
 
             ThicknessConverter thickConverter = new ThicknessConverter();
-            this.Margin = (qs["Margin"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["Margin"]) : new Thickness(DefaultOptions.Padding));
-            this.Padding = (qs["Padding"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["Padding"]) : new Thickness(DefaultOptions.BorderThickness));
+            this.Margin = (qs["Margin"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["Margin"]) : new Thickness(DefaultOptions.Margin));
+            this.Padding = (qs["Padding"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["Padding"]) : new Thickness(DefaultOptions.Padding));
             this.QuietZone = qs["QuietZone"] != null ? (Thickness)thickConverter.ConvertFromInvariantString(qs["QuietZone"])
-                                               : new Thickness(DefaultOptions.OuterMargin);
+                                               : new Thickness(DefaultOptions.QuietZone);
 
             this.Dpi = (qs["Dpi"] != null ? System.Convert.ToInt32(qs["Dpi"]) : 96);
 
             this.BackColor = GetColorFromString(qs["BackColor"]) ?? DefaultOptions.DefaultBackColor;
             this.BarcodeColor = GetColorFromString(qs["BarcodeColor"]) ?? DefaultOptions.DefaultForeColor;
             this.BorderColor = GetColorFromString(qs["BorderColor"]) ?? DefaultOptions.BorderColor;
-            this.BarcodeTextColor = GetColorFromString(qs["BarcodeTextColor"]) ?? DefaultOptions.BarColor;
-            this.TopTextColor = GetColorFromString(qs["TopTextColor"]) ?? DefaultOptions.QuietZoneColor;
-            this.BottomTextColor = GetColorFromString(qs["BottomTextColor"]) ?? DefaultOptions.TextColor;
+            this.BarcodeTextColor = GetColorFromString(qs["BarcodeTextColor"]) ?? DefaultOptions.BarcodeTextColor;
+            this.TopTextColor = GetColorFromString(qs["TopTextColor"]) ?? DefaultOptions.TopTextColor;
+            this.BottomTextColor = GetColorFromString(qs["BottomTextColor"]) ?? DefaultOptions.BottomTextColor;
 
-            this.BarcodeTextFont = GetFontFromString(qs["BarcodeTextFont"]) ?? DefaultOptions.TextFont;
-            this.BottomTextFont = GetFontFromString(qs["BottomTextFont"]) ?? DefaultOptions.SmallTextFont;
-            this.TopTextFont = GetFontFromString(qs["TopTextFont"]) ?? DefaultOptions.LargeTextFont;
+            this.BarcodeTextFont = GetFontFromString(qs["BarcodeTextFont"]) ?? DefaultOptions.BarcodeTextFont;
+            this.BottomTextFont = GetFontFromString(qs["BottomTextFont"]) ?? DefaultOptions.BottomTextFont;
+            this.TopTextFont = GetFontFromString(qs["TopTextFont"]) ?? DefaultOptions.TopTextFont;
 
             this.BarcodeTextPosition = GetEnumValueFromString<BarcodeTextPosition>(qs["BarcodeTextPosition"], BarcodeTextPosition.BottomCenter);
             this.BottomTextAlignment = GetEnumValueFromString<HorizontalAlignment>(qs["BottomTextAlignment"], HorizontalAlignment.Center);
