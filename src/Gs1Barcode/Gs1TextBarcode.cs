@@ -9,11 +9,6 @@ using App.Catalog;
 
 namespace Gs1Barcode {
     class Gs1TextBarcode : App.Barcodes.Code128Encoder {
-        /// <summary>
-        /// 1001 lies outside the character range, so it never collides with a digit code.
-        /// </summary>
-        private const int Fnc1 = 1001;
-
         string humanReadableText;
         Gs1TextFormat textFormat;
         public Gs1TextBarcode(BarcodeConfiguration.BarcodeImage image)

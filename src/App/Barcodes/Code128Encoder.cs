@@ -32,6 +32,11 @@ namespace App.Barcodes
         };
 
         /// <summary>
+        /// 1001 lies outside the character range, so it never collides with a digit code.
+        /// </summary>
+        protected const int Fnc1 = 1001;
+
+        /// <summary>
         /// The subset to encode the data
         /// </summary>
         protected Code128Subset TheSubset { get; set; }
@@ -136,7 +141,7 @@ namespace App.Barcodes
                     continue;
 
                 //Okay for FNC chars
-                if (int32 is 1001 or 1002 or 1003 or 1004)
+                if (int32 is Fnc1 or 1002 or 1003 or 1004)
                     continue;
 
                 return false;
@@ -158,7 +163,7 @@ namespace App.Barcodes
                     continue;
 
                 //Okay for FNC chars
-                if (int32 is 1001 or 1002 or 1003 or 1004)
+                if (int32 is Fnc1 or 1002 or 1003 or 1004)
                     continue;
 
                 return false;
@@ -180,7 +185,7 @@ namespace App.Barcodes
                     continue;
 
                 //Okay for FNC chars
-                if (int32 is 1001 or 1002 or 1003 or 1004)
+                if (int32 is Fnc1 or 1002 or 1003 or 1004)
                     continue;
 
                 return false;
@@ -202,7 +207,7 @@ namespace App.Barcodes
                 {
                     numCount++;
                 }
-                else if (int32 == 1001)
+                else if (int32 == Fnc1)
                 {
                     // Each FNC1 must close a run with an even number of digits. The count then
                     // restarts for the next run.
@@ -300,10 +305,10 @@ namespace App.Barcodes
             {
                 if (first)
                 {
-                    if (input[i] == 1001)
+                    if (input[i] == Fnc1)
                     {
                         // An FNC1 is written on its own and does not take part in a pair.
-                        value = 1001;
+                        value = Fnc1;
                         addToData = true;
                     }
                     else
@@ -375,10 +380,9 @@ namespace App.Barcodes
                         var newI = 0;
                         for (var j = 0; j < lengthC; j++)
                         {
-                            if (subList[j] == 1001) // Constants.CODE128_FNC1
+                            if (subList[j] == Fnc1)
                             {
-                                var value = 1001;
-                                encodedBarcode.Append(ToSubsetCChar(value));
+                                encodedBarcode.Append(ToSubsetCChar(Fnc1));
                                 newI += 1;
                             }
                             else if (j + 1 < lengthC)
@@ -515,7 +519,7 @@ namespace App.Barcodes
                 {
                     numCount += 1;
                 }
-                else if (value == 1001) // Constants.CODE128_FNC1
+                else if (value == Fnc1)
                 {
                     // An FNC1 at an even index counts as two, so it weighs like a digit pair. For
                     // example [FNC1, '1', '2'] gives 4, while an FNC1 at an odd index ends the
@@ -552,7 +556,7 @@ namespace App.Barcodes
                     refNumCount += 1;
                     numCount += 1;
                 }
-                else if (inputValue == 1001) // Constants.CODE128_FNC1
+                else if (inputValue == Fnc1)
                 {
                     // FNC1 is counted only after a whole number of digit pairs. For example "12",
                     // FNC1, "34" gives 5, while "1", FNC1 stops at 1.
@@ -659,7 +663,7 @@ namespace App.Barcodes
             {
                 return (char)(a + 64);
             }
-            if (a == 1001) //Constants.CODE128_FNC1
+            if (a == Fnc1)
             {
                 return 'f';
             }
@@ -692,7 +696,7 @@ namespace App.Barcodes
             {
                 return (char)(a - 32);
             }
-            if (a == 1001) //Constants.CODE128_FNC1
+            if (a == Fnc1)
             {
                 return 'f';
             }
@@ -725,7 +729,7 @@ namespace App.Barcodes
             {
                 return (char)a;
             }
-            if (a == 1001) //Constants.CODE128_FNC1
+            if (a == Fnc1)
             {
                 return 'f';
             }
