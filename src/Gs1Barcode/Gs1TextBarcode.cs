@@ -68,7 +68,7 @@ namespace Gs1Barcode {
                 int length = 0;
                 // Here a fixed-length element skips exactly Width plus Offset codes, with no
                 // search for FNC1.
-                if (!item.Value.IsValid()) {
+                if (!item.Value.IsVariableLength()) {
                     // if the code is fixed length
                     length = item.Value.Width() + item.Value.Offset();
                     i += length;

@@ -26,19 +26,19 @@ namespace App.Catalog
 					// after the static constructor, so no index or caching is kept.
 					foreach (BarcodeElement item in ItemCatalog.Elements)
 					{
-						// An exact match counts only for entries whose ShowText() is false. For a
-						// ShowText() entry such as 310, id 310 fails here and then fails the id >
+						// An exact match counts only for entries whose HasExtraDigit() is false. For a
+						// HasExtraDigit() entry such as 310, id 310 fails here and then fails the id >
 						// 1000 test below, so it is skipped.
-						if (item.Number() == id && !item.ShowText())
+						if (item.Number() == id && !item.HasExtraDigit())
 						{
 							return item;
 						}
-						// A derived match needs three things: the entry has ShowText() true, the
+						// A derived match needs three things: the entry has HasExtraDigit() true, the
 						// id is above 1000, and the id with its last digit dropped equals the
 						// entry number. Integer division truncates, so 3100 through 3109 all map
 						// to entry 310. An id with a different leading part, such as 7001, fails
 						// this test but can still match exactly above.
-						if (!item.ShowText() || id <= 1000 || item.Number() != id / 10)
+						if (!item.HasExtraDigit() || id <= 1000 || item.Number() != id / 10)
 						{
 							continue;
 						}
@@ -68,7 +68,7 @@ namespace App.Catalog
 					SecondaryLabel = StringTable.GetString(10084);
 					// This list is stored on its own and is not derived from Elements or checked
 					// against it. FindItem does not consult it.
-					ValidIds = new int[] { 0, 1, 2, 3, 4, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 31, 32, 33, 34, 35, 36, 41 };
+					FixedLengthIds = new int[] { 0, 1, 2, 3, 4, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 31, 32, 33, 34, 35, 36, 41 };
 					// Table order matters because FindItem returns the first match. Entries built
 					// with true as the last argument can also serve as parents for derived ids of
 					// the form number*10 + digit. Each row supplies, in order, the number, two
@@ -228,7 +228,7 @@ namespace App.Catalog
 				/// Readonly applies only to the reference, so the contents of the array can still
 				/// be changed by callers.
 				/// </summary>
-				public static readonly int[] ValidIds;
+				public static readonly int[] FixedLengthIds;
 
 				/// <summary>
 				/// Private and assigned only in the static constructor, so the set of entries is

@@ -3,8 +3,8 @@ using System;
 namespace App.Models
 {
     /// <summary>
-    /// Immutable value holding one barcode's settings; validity is computed once in the constructor
-    /// from the number.
+    /// Immutable value holding one barcode's settings; whether it is variable length is computed
+    /// once in the constructor from the number.
     /// </summary>
     struct BarcodeElement
     {
@@ -62,19 +62,19 @@ namespace App.Models
             return offset;
         }
 
-        private readonly bool showText;
-        public bool ShowText()
+        private readonly bool hasExtraDigit;
+        public bool HasExtraDigit()
         {
-            return showText;
+            return hasExtraDigit;
         }
 
-        private readonly bool isValid;
-        public bool IsValid()
+        private readonly bool isVariableLength;
+        public bool IsVariableLength()
         {
-            return isValid;
+            return isVariableLength;
         }
 
-        public BarcodeElement(int number, int height, int width, int spacing, int offset, string data, string label, bool showText = false)
+        public BarcodeElement(int number, int height, int width, int spacing, int offset, string data, string label, bool hasExtraDigit = false)
         {
             this.number = number;
             this.height = height;
@@ -83,7 +83,7 @@ namespace App.Models
             this.offset = offset;
             this.data = data;
             this.label = label;
-            this.showText = showText;
+            this.hasExtraDigit = hasExtraDigit;
             // The catalog lookup uses a shortened id: four or more digits drop the last two (12345
             // gives 123), three digits drop the last one (456 gives 45), and fewer digits are used
             // as is.
@@ -100,7 +100,7 @@ namespace App.Models
                 }
             }
             bool found = false;
-            foreach (int listed in App.Catalog.ItemCatalog.ValidIds)
+            foreach (int listed in App.Catalog.ItemCatalog.FixedLengthIds)
             {
                 // Both sides are boxed ints, so this compares by value.
                 if (object.Equals(listed, id))
@@ -111,9 +111,9 @@ namespace App.Models
                     }
                 }
             }
-            // Validity is the inverse of the lookup: a number whose id appears in ValidIds is
-            // marked not valid.
-            this.isValid = !found;
+            // A number whose id appears in FixedLengthIds is fixed length; any other is variable
+            // length.
+            this.isVariableLength = !found;
         }
     }
 }
