@@ -183,34 +183,34 @@ namespace Code39BarcodeGeneration
 		}
 
 		/// <summary>
-		/// Processes the TextToEncode to look like the text to be shown on the resulting barcode.
-		/// It will add the start/stop indicators and the checksum value if needed.
+		/// Builds the narrow/wide pattern of the data between the start and stop '*', with the
+		/// check character when one is added.
 		/// </summary>
-		/// <returns>Returns the resulting text of the TextToEncode after processing.</returns>
+		/// <returns>Returns the pattern of the whole symbol.</returns>
 		protected override string Encode()
 		{
 			//Add on the starting '*'s
-			System.Text.StringBuilder textToLoad = new System.Text.StringBuilder();
-			textToLoad.Append(GetCharacterPattern('*'));
+			System.Text.StringBuilder pattern = new System.Text.StringBuilder();
+			pattern.Append(GetCharacterPattern('*'));
 			// A narrow space separates character patterns.
-			textToLoad.Append("n");
+			pattern.Append("n");
 
-			System.Collections.Generic.List<int> theCodeValues;
+			System.Collections.Generic.List<int> codes;
 			// When a check digit is added, the list holding it is encoded instead of the plain
 			// values.
 			if (GetAddCheckDigit())
-				theCodeValues = SymbolData().GetExtendedCodes();
+				codes = SymbolData().GetExtendedCodes();
 			else
-				theCodeValues = SymbolData().GetCodes();
+				codes = SymbolData().GetCodes();
 			
-			foreach (int code in theCodeValues)
+			foreach (int code in codes)
 			{
-				textToLoad.Append(GetCharacterPattern((char)code));
-				textToLoad.Append("n");
+				pattern.Append(GetCharacterPattern((char)code));
+				pattern.Append("n");
 			}
 			//Add on the ending '*'
-			textToLoad.Append(GetCharacterPattern('*'));
-			return  textToLoad.ToString();
+			pattern.Append(GetCharacterPattern('*'));
+			return  pattern.ToString();
 		}
 
 		/// <summary>
@@ -241,8 +241,7 @@ namespace Code39BarcodeGeneration
 		private char CalculateCheckSum()
 		{
 			int val = 0;
-			System.Collections.Generic.List<int> theCodeValues = SymbolData().GetCodes();
-			foreach (int code in theCodeValues)
+			foreach (int code in SymbolData().GetCodes())
 			{
 				// This index lookup must use the same alphabet order as GetCharacterPattern, or
 				// the check character will not match the encoded one.

@@ -48,8 +48,8 @@ namespace Interleaved2Of5Rendering
 		protected override string Encode ( )
 		{
 			// Even index will be bars, odd index will be spaces
-			System.Text.StringBuilder odd = new System.Text.StringBuilder ( );
-			System.Text.StringBuilder even = new System.Text.StringBuilder ( );
+			System.Text.StringBuilder bars = new System.Text.StringBuilder ( );
+			System.Text.StringBuilder spaces = new System.Text.StringBuilder ( );
 			System.Collections.Generic.List<int> list = GetAddCheckDigit ( ) ? SymbolData ( ).GetExtendedCodes ( ) : SymbolData ( ).GetCodes ( );
 			for ( int i = 0; i < list.Count; i++ )
 			{
@@ -59,23 +59,23 @@ namespace Interleaved2Of5Rendering
 				if ( Utilities.ValueHelper.IsEven ( i ) )
 				{
 					// even index, bar
-					odd.Append ( DigitPatterns [index] );
+					bars.Append ( DigitPatterns [index] );
 				}
 				else
 				{
-					even.Append ( DigitPatterns [index] );
+					spaces.Append ( DigitPatterns [index] );
 				}
 			}
 			// Each digit pair gives five bar widths and five space widths, alternated bar then
 			// space, so a pair yields ten pattern characters after the start: narrow bar, narrow
 			// space, narrow bar, narrow space.
 			System.Text.StringBuilder combined = new System.Text.StringBuilder ( "0000" );
-			for ( int i = 0; i < odd.Length; i++ )
+			for ( int i = 0; i < bars.Length; i++ )
 			{
-				combined.Append ( odd [i] );
-				// Assumes odd and even hold equal lengths, which needs an even digit count;
+				combined.Append ( bars [i] );
+				// Assumes bars and spaces hold equal lengths, which needs an even digit count;
 				// CheckValidity or PrepareData must make sure of that first.
-				combined.Append ( even [i] );
+				combined.Append ( spaces [i] );
 			}
 			// The stop is wide bar, narrow space, narrow bar; the flags then become 'n' and 'w'.
 			combined.Append ( "100" );

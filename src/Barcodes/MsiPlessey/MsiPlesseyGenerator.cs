@@ -52,19 +52,19 @@ namespace Barcodes.MsiPlessey
 		{
 			// This rebuilds the digits as text, because GetCodes holds character codes and the
 			// check calculation reads characters.
-			StringBuilder test = new StringBuilder();
+			StringBuilder digits = new StringBuilder();
 			foreach (int i in SymbolData().GetCodes())
-				test.Append((char)i);
+				digits.Append((char)i);
             string checkDigit = "";
             if (_checkDigit != MsiPlesseyCheckDigit.None)
             {
-                char c1 = (char)(Calculate_Mod1010(test.ToString()) + '0');
+                char c1 = (char)(CalculateMod10(digits.ToString()) + '0');
                 checkDigit += c1;
                 // The second digit is taken over the data plus the first check digit, so the order
                 // matters. For the Mod1010 setting, "12" gives 4 and then "124" gives 2.
                 if (_checkDigit == MsiPlesseyCheckDigit.Mod1010)
                 {
-                    char c2 = (char)(Calculate_Mod1010(test+c1.ToString()) + '0');
+                    char c2 = (char)(CalculateMod10(digits+c1.ToString()) + '0');
                     checkDigit += c2;
                 }
             }
@@ -75,10 +75,10 @@ namespace Barcodes.MsiPlessey
 		{
 			// The start is a 1 bit; the stop is a narrow bar, a wide space and a narrow bar.
 			StringBuilder barCodeString = new StringBuilder("wn");
-            List<int> filter = (_checkDigit == MsiPlesseyCheckDigit.None) ?
+            List<int> codes = (_checkDigit == MsiPlesseyCheckDigit.None) ?
                 SymbolData().GetCodes() : SymbolData().GetExtendedCodes();
 
-            foreach (int i in filter)
+            foreach (int i in codes)
             {
                 barCodeString.Append(lookupTable[i - '0']);
             }
@@ -87,15 +87,14 @@ namespace Barcodes.MsiPlessey
             return barCodeString.ToString();
 		}
 
-        static int Calculate_Mod1010(string barcodeString)
+        static int CalculateMod10(string barcodeString)
         {
             int sum = 0;
             int i = 0;
-            string s = ValueHelper.Reverse(barcodeString);
             // Starting from the rightmost character, even positions are doubled and their two
             // decimal digits summed. For example, 7 gives 14 and adds 1 + 4 = 5. Odd positions are
             // added as they are.
-            foreach (char c in s)
+            foreach (char c in ValueHelper.Reverse(barcodeString))
             {
                 int intValue = ValueHelper.DigitValue(c);
                 if (ValueHelper.IsEven(i))
@@ -110,8 +109,7 @@ namespace Barcodes.MsiPlessey
                 i++;
             }
             // The outer % 10 makes a sum that is a multiple of 10 give 0 instead of 10.
-            int checkDigit = (10 - (sum % 10)) % 10;
-            return checkDigit;
+            return (10 - (sum % 10)) % 10;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Barcodes.Standard2Of5
 		protected override void PrepareData()
 		{
             SymbolData().AppendSymbol(
-                _addCheckDigit, Calculate(), this._showCheckDigit);
+                _addCheckDigit, CalculateCheckDigit(), this._showCheckDigit);
         }
 
         protected override string Encode()
@@ -56,12 +56,12 @@ namespace Barcodes.Standard2Of5
 			// The start is bars wide, wide, narrow and the stop bars wide, narrow, wide, with
 			// narrow spaces between; the start's last space leads into the first digit.
 			StringBuilder barCodeString = new StringBuilder("wnwnnn");
-            // When a check digit is added, the filtered data includes it, so it is always encoded
+            // When a check digit is added, the codes include it, so it is always encoded
             // in the bars even if ShowCheckDigit hides it from the text.
-            List<int> filter = _addCheckDigit ?
+            List<int> codes = _addCheckDigit ?
                 SymbolData().GetExtendedCodes() : SymbolData().GetCodes();
 
-            foreach (int i in filter)
+            foreach (int i in codes)
             {
                 // A non-digit here would index outside the table, so CheckValidity must reject bad
                 // data before Encode runs.
@@ -74,7 +74,7 @@ namespace Barcodes.Standard2Of5
             return barCodeString.ToString();
 		}
 
-        char Calculate()
+        char CalculateCheckDigit()
         {
             int sum = 0;
             bool tripleWeight = true;
