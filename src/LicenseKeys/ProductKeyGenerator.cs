@@ -82,11 +82,11 @@ namespace LicenseKeys
             StringBuilder symbols = new StringBuilder();
             // Each character code is used directly as an index, so codes must lie in 0 to 127. An
             // empty input adds no data symbols, and only check characters and the framing remain.
-            foreach (int j in SymbolData().GetCodes())
+            foreach (int code in SymbolData().GetCodes())
             {
                 // A single input character may expand to more than one symbol, so symbols can be
                 // longer than the input.
-                symbols.Append(FullAsciiMap[j]);
+                symbols.Append(FullAsciiMap[code]);
             }
             // The first check character must be appended before the second is computed, because
             // the second check covers every symbol so far, including the first check character.
@@ -101,8 +101,8 @@ namespace LicenseKeys
             {
                 // Every symbol must appear in this string, because its position selects the bar
                 // pattern. A symbol not found would give -1 and fail when indexing BarPatterns.
-                int j = StringTable.GetString(7166).IndexOf(symbols[i]);
-                pattern.Append(BarPatterns[j]);
+                int index = StringTable.GetString(7166).IndexOf(symbols[i]);
+                pattern.Append(BarPatterns[index]);
             }
             pattern.Append(StringTable.GetString(7264));
             return pattern.ToString();
@@ -138,28 +138,25 @@ namespace LicenseKeys
             // when they reach weightLimit, so the largest weight is weightLimit minus 1. For
             // example, if the last two symbols have table positions 3 and then 5, the sum starts
             // as 5*1 + 3*2 = 11.
-            string t = text.ToString();
-            int w = 0;
-            int n = 1;
-            string k = ValueHelper.Reverse(t);
-            foreach (char c in k)
+            int sum = 0;
+            int weight = 1;
+            foreach (char c in ValueHelper.Reverse(text.ToString()))
             {
                 // Each character's position in this string is its value in the sum. A character
                 // not found gives -1, which lowers the sum rather than raising an error.
-                int j = StringTable.GetString(7282).IndexOf(c);
-                w = w + (j * n);
-                n++;
+                int value = StringTable.GetString(7282).IndexOf(c);
+                sum = sum + (value * weight);
+                weight++;
                 // With weightLimit 21 the weights cycle through 1 to 20. With 16 they cycle
                 // through 1 to 15. Changing the limit changes every check character produced.
-                if (n == weightLimit)
+                if (weight == weightLimit)
                 {
-                    n = 1;
+                    weight = 1;
                 }
             }
             // The remainder lies in 0 to 46. It is used as an index into the check-character
             // strings and, through them, into the 47 entries of BarPatterns.
-            w = w % 47;
-            return w;
+            return sum % 47;
         }
     }
 }

@@ -117,8 +117,7 @@ namespace WordChecksum
             sum %= 43;
             // The result is the character at that index. For the worked example above, this is
             // position 7 of the StringTable 5918 string.
-            char checkCharacter = StringTable.GetString(5918)[sum];
-            return checkCharacter;
+            return StringTable.GetString(5918)[sum];
         }
 
         /// <summary>
