@@ -58,9 +58,9 @@ namespace Code11Barcode {
                 text += ((char)(value));
             }
             string checkDigits = "";
-            // Option value 0 means no check digits at all. The same test decides whether
+            // None means no check digits at all. The same test decides whether
             // AppendText and Encode include them.
-            if (this.GetCheckDigitOption() != 0) {
+            if (this.GetCheckDigitOption() != RenlaLia.Web.Code11CheckDigitOptions.None) {
                 char firstCheckDigit = this.ComputeCheckDigit(text, 10);
                 checkDigits += firstCheckDigit;
                 // Two check digits are produced when Two is configured, or when Automatic is
@@ -74,14 +74,14 @@ namespace Code11Barcode {
                     checkDigits += this.ComputeCheckDigit((text + firstCheckDigit), 9);
                 }
             }
-            this.SymbolData().AppendText((this.GetCheckDigitOption() != 0), checkDigits, this.GetShowCheckDigit());
+            this.SymbolData().AppendText((this.GetCheckDigitOption() != RenlaLia.Web.Code11CheckDigitOptions.None), checkDigits, this.GetShowCheckDigit());
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override string Encode() {
             StringBuilder builder = new StringBuilder(ResourceStrings.StringTable.GetString(2236));
             builder.Append(ResourceStrings.StringTable.GetString(2250));
-            List<int> values = ((this.GetCheckDigitOption() != 0) ? this.SymbolData().GetExtendedCodes() : this.SymbolData().GetCodes());
+            List<int> values = ((this.GetCheckDigitOption() != RenlaLia.Web.Code11CheckDigitOptions.None) ? this.SymbolData().GetExtendedCodes() : this.SymbolData().GetCodes());
             foreach (int value in values) {
                 // Each character's pattern is picked by its position in the lookup string, so that
                 // string and the patterns array must stay in the same order with 11 entries each.
