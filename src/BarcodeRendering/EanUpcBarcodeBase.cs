@@ -103,22 +103,22 @@ namespace BarcodeRendering {
       float XDimension = (float)image.Options.XDimension.Value;
       float StartX = 0;
       // Starts as true, so the first width in the encoded text is added as a rectangle.
-      bool IsSpace = true;
+      bool IsBar = true;
       bool IsAddOn = false;
       float AbsYMove = 0;
 
       for (int i = 0; i < this.EncodedText().Length; i++) {
-        bool IsIncompletedBar = false;
+        bool IsGuardBar = false;
         foreach (int num in this.GetTallBarIndices()) {
           if (Equals(num, i)) {
-            IsIncompletedBar = true;
+            IsGuardBar = true;
             break;
           }
         }
 
         // Guard bars keep the full height; the others are shortened by 65 mils but never drop
         // below zero.
-        float Height = IsIncompletedBar ? BarHeight : Math.Max(BarHeight - (float)this.GetTruncatedBarOffset(), 0);
+        float Height = IsGuardBar ? BarHeight : Math.Max(BarHeight - (float)this.GetTruncatedBarOffset(), 0);
         char c = this.EncodedText()[i];
         int BitCount = ValueHelper.DigitValue(c);
 
@@ -134,10 +134,10 @@ namespace BarcodeRendering {
           Height = (BarHeight > AbsYMove) ? BarHeight - AbsYMove : 0;
         float Width = BitCount * XDimension;
         // Only every other width is stored; the ones in between still advance StartX.
-        if (IsSpace) {   // Adds to bitmap
+        if (IsBar) {   // Adds to bitmap
           bars.Add(new RectangleF(StartX, AbsYMove, Width, Height));
         }
-        IsSpace = !IsSpace;
+        IsBar = !IsBar;
         StartX += Width;
       }
 
