@@ -26,7 +26,6 @@ namespace DesignerSupport
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override DesignerActionItemCollection GetSortedActionItems()
         {
-            DesignerActionItemCollection result;
             DesignerActionItemCollection items = new DesignerActionItemCollection();
             items.Add(new DesignerActionHeaderItem(ResourceStrings.StringTable.GetString(136), ResourceStrings.StringTable.GetString(190)));
             items.Add(new DesignerActionPropertyItem(ResourceStrings.StringTable.GetString(214), ResourceStrings.StringTable.GetString(236), ResourceStrings.StringTable.GetString(258), ResourceStrings.StringTable.GetString(282)));
@@ -37,9 +36,8 @@ namespace DesignerSupport
             // The method items name private methods by string and are found by reflection, so
             // renaming them breaks the panel.
             items.Add(new DesignerActionMethodItem(this, ResourceStrings.StringTable.GetString(740), ResourceStrings.StringTable.GetString(774), ResourceStrings.StringTable.GetString(810), true));
-            result = items;
-            result.Add(new DesignerActionMethodItem(this, ResourceStrings.StringTable.GetString(824), ResourceStrings.StringTable.GetString(840), ResourceStrings.StringTable.GetString(858), true));
-            return result;
+            items.Add(new DesignerActionMethodItem(this, ResourceStrings.StringTable.GetString(824), ResourceStrings.StringTable.GetString(840), ResourceStrings.StringTable.GetString(858), true));
+            return items;
         }
 
         public Symbology Symbology {

@@ -30,11 +30,10 @@ namespace EncoderFactories
             Symbology symbology,
             BarcodeConfiguration.BarcodeImage image)
         {
-            Symbology kind = symbology;
             // UpcA is served by Ean13AddOnBarcode, the same family as EAN-13, while UpcE has its
             // own add-on renderer; adding a symbology means adding a case here or callers hit the
             // default throw.
-            switch (kind)
+            switch (symbology)
             {
                 case Symbology.Code39:
                     return new Code39Barcode(image);

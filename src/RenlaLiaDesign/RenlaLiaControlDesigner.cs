@@ -75,7 +75,7 @@ internal class RenlaLiaControlDesigner : ControlDesigner
 			{
 				if (graphics != null)
 				{
-					((IDisposable)graphics).Dispose();
+					graphics.Dispose();
 				}
 			}
 		}
@@ -83,7 +83,7 @@ internal class RenlaLiaControlDesigner : ControlDesigner
 		{
 			if (bitmap != null)
 			{
-				((IDisposable)bitmap).Dispose();
+				bitmap.Dispose();
 			}
 		}
 	}
