@@ -91,9 +91,9 @@ namespace BarcodeConfiguration
 		}
 		
 		#region "Constructor"
-		public BarcodeImage(BarcodeOptions ebarcode)
+		public BarcodeImage(BarcodeOptions options)
 		{
-			Options = ebarcode;
+			Options = options;
 			MakeBarcode();
 		}
 

@@ -258,7 +258,7 @@ namespace RenlaLia.Web
 			{
 				return ((RotateDegrees.None == Rotate || RotateDegrees.Rotate180 == Rotate)
 								? new Unit(_drawing.ImageWidth)
-								: new Unit(ConvertBarcodeHeightToWidth(BarcodeHeight.Value)));
+								: new Unit(GetImageHeight(BarcodeHeight.Value)));
 			}
 			set 
 			{ 
@@ -280,7 +280,7 @@ namespace RenlaLia.Web
 			get 
 			{
 				return ((RotateDegrees.None == Rotate) || (RotateDegrees.Rotate180 == Rotate))
-							 ? new Unit(ConvertBarcodeHeightToWidth(BarcodeHeight.Value))
+							 ? new Unit(GetImageHeight(BarcodeHeight.Value))
 							 : new Unit(_drawing.ImageWidth);
 			}
 			set 
@@ -678,44 +678,44 @@ namespace RenlaLia.Web
             }
         }
 
-        private double ConvertBarcodeHeightToWidth(double giveHeight)
+        private double GetImageHeight(double barcodeHeight)
         {
-            float lineW, lineD, lineDesc;
+            float topTextHeight, barcodeTextHeight, bottomTextHeight;
             using (Bitmap containerBitmap = new System.Drawing.Bitmap(500, 500))
             using (Graphics containerGraphics = Graphics.FromImage(containerBitmap))
             {
-                lineW = GetDrawedStringHeightTop(containerGraphics);
-                lineD = GetDrawedStringHeightBarcode(containerGraphics);
-                lineDesc = GetDrawedStringHeightBottom(containerGraphics);
-                double drawingHeightWithoutBarcode =
-                          BorderWidth.Value * 2 + lineW + lineD + lineDesc + giveHeight
+                topTextHeight = GetDrawedStringHeightTop(containerGraphics);
+                barcodeTextHeight = GetDrawedStringHeightBarcode(containerGraphics);
+                bottomTextHeight = GetDrawedStringHeightBottom(containerGraphics);
+                double drawingHeight =
+                          BorderWidth.Value * 2 + topTextHeight + barcodeTextHeight + bottomTextHeight + barcodeHeight
                           + QuietZone.Top.Value + QuietZone.Bottom.Value
                           + Padding.Top.Value + Padding.Bottom.Value
                           + Margin.Top.Value + Margin.Bottom.Value
                           + GetMiscExtraWidth() * 2
                           - GetHeightAdaption();
                             
-                            return drawingHeightWithoutBarcode;
+                            return drawingHeight;
             }
         }
 
-        private double GetBarcodeHeight(double givenWidth)
+        private double GetBarcodeHeight(double givenHeight)
         {
-            float lineW, lineD, lineDesc;
+            float topTextHeight, barcodeTextHeight, bottomTextHeight;
             using (Bitmap containerBitmap = new System.Drawing.Bitmap(500, 500))
             using (Graphics containerGraphics = Graphics.FromImage(containerBitmap))
             {
-                lineW = GetDrawedStringHeightTop(containerGraphics);
-                lineD = GetDrawedStringHeightBarcode(containerGraphics);
-                lineDesc = GetDrawedStringHeightBottom(containerGraphics);
+                topTextHeight = GetDrawedStringHeightTop(containerGraphics);
+                barcodeTextHeight = GetDrawedStringHeightBarcode(containerGraphics);
+                bottomTextHeight = GetDrawedStringHeightBottom(containerGraphics);
                 double drawingHeightWithoutBarcode =
-                          BorderWidth.Value * 2 + lineW + lineD + lineDesc
+                          BorderWidth.Value * 2 + topTextHeight + barcodeTextHeight + bottomTextHeight
                           + QuietZone.Top.Value + QuietZone.Bottom.Value
                           + Padding.Top.Value + Padding.Bottom.Value
                           + Margin.Top.Value + Margin.Bottom.Value
                           + GetMiscExtraWidth() * 2
                           - GetHeightAdaption();
-                double newMinHeight = Math.Max(givenWidth - drawingHeightWithoutBarcode
+                double newMinHeight = Math.Max(givenHeight - drawingHeightWithoutBarcode
                                                , 0);
                 return newMinHeight;
             }
@@ -751,9 +751,9 @@ namespace RenlaLia.Web
         }
 
 
-        private SizeF GetDrawedStringSize(Graphics graphics, String text, Font Font)
+        private SizeF GetDrawedStringSize(Graphics graphics, String text, Font font)
         {
-            return graphics.MeasureString(text, Font); 
+            return graphics.MeasureString(text, font); 
         }
 
         #endregion
@@ -1076,8 +1076,8 @@ namespace RenlaLia.Web
             }
             else
             {
-                w = 192;
-                h = 96;
+                w = _drawing.DefaultWidth;
+                h = _drawing.DefaultHeight;
             }
             writer.Write("<img src='RenlaLia.axd?Barcode=123456789012&Dpi=300" +
                                        "&Symbology=Code128" +
