@@ -170,31 +170,31 @@ namespace Barcodes.UpcE {
 			// By this point PrepareData and CheckValidity have ensured at least 8 digits, so index
 			// 7 holds the check digit.
 			char checkDigit = strValue[7];
-			StringBuilder tstBindata = new StringBuilder();
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27836));
+			StringBuilder pattern = new StringBuilder();
+			pattern.Append(ResourceStrings.StringTable.GetString(27836));
 
 			//Digits, parity taken from the check digit
 			string strParity = _parityPatterns[ValueHelper.DigitValue(checkDigit)];
 			for (int n = 1; n < 7; n++)
-				tstBindata.Append(strParity[n-1] == 'A'? LeftOddPatterns[ValueHelper.DigitValue(strValue[n])] : LeftEvenPatterns[ValueHelper.DigitValue(strValue[n])]);
+				pattern.Append(strParity[n-1] == 'A'? LeftOddPatterns[ValueHelper.DigitValue(strValue[n])] : LeftEvenPatterns[ValueHelper.DigitValue(strValue[n])]);
 
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27846));
+			pattern.Append(ResourceStrings.StringTable.GetString(27846));
 
 			switch(GetAddOn())
 			{
 				case RenlaLia.Web.AddOnOptions.Add2:
 					// The '9' is appended just ahead of the supplement patterns, so the supplement
 					// always follows the main symbol's end pattern.
-					tstBindata.Append('9');
+					pattern.Append('9');
 					// The supplement starts at index 8, directly after the check digit.
-					AppendAddOn2(tstBindata, strValue.Substring(8, 2));
+					AppendAddOn2(pattern, strValue.Substring(8, 2));
 					break;
 				case RenlaLia.Web.AddOnOptions.Add5:
-					tstBindata.Append('9');
-					AppendAddOn5(tstBindata, strValue.Substring(8, 5));
+					pattern.Append('9');
+					AppendAddOn5(pattern, strValue.Substring(8, 5));
 					break;
 			}
-			return tstBindata.ToString();
+			return pattern.ToString();
 		}
 	}
 #endregion
@@ -315,34 +315,34 @@ namespace Barcodes.Ean13 {
 		protected override string Encode() {
 			//Encode barcode (into binary patterns)
 			string strValue = SymbolData().GetResultText();
-			StringBuilder tstBindata = new StringBuilder();
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27424));
+			StringBuilder pattern = new StringBuilder();
+			pattern.Append(ResourceStrings.StringTable.GetString(27424));
 
 			//Left Part
 			for (int n = 0; n < 6; n++)
-				tstBindata.Append(LeftOddPatterns[ValueHelper.DigitValue(strValue[n])]);					
+				pattern.Append(LeftOddPatterns[ValueHelper.DigitValue(strValue[n])]);					
 
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27434));
+			pattern.Append(ResourceStrings.StringTable.GetString(27434));
 
 			//Right Part
 			for (int n = 6; n < 12; n++) 
-				tstBindata.Append(RightPatterns[ValueHelper.DigitValue(strValue[n])]);
+				pattern.Append(RightPatterns[ValueHelper.DigitValue(strValue[n])]);
 
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27448));
+			pattern.Append(ResourceStrings.StringTable.GetString(27448));
 
 			switch(GetAddOn())
 			{
 				case RenlaLia.Web.AddOnOptions.Add2:
-					tstBindata.Append('9');
+					pattern.Append('9');
 					// The supplement starts at index 12, after the twelfth digit.
-					AppendAddOn2(tstBindata, strValue.Substring(12, 2));
+					AppendAddOn2(pattern, strValue.Substring(12, 2));
 					break;
 				case RenlaLia.Web.AddOnOptions.Add5:
-					tstBindata.Append('9');
-					AppendAddOn5(tstBindata, strValue.Substring(12, 5));
+					pattern.Append('9');
+					AppendAddOn5(pattern, strValue.Substring(12, 5));
 					break;
 			} 
-			return tstBindata.ToString();
+			return pattern.ToString();
 		}
 	}
 #endregion
@@ -440,21 +440,21 @@ namespace Barcodes.Ean8 {
 		protected override string Encode() {
 			//Encode barcode (into binary patterns)
 			string strValue = SymbolData().GetResultText();
-			StringBuilder tstBindata = new StringBuilder();
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27390));
+			StringBuilder pattern = new StringBuilder();
+			pattern.Append(ResourceStrings.StringTable.GetString(27390));
 
 			//Left Part
 			for (int n = 0; n < 4; n++) 
-				tstBindata.Append(LeftOddPatterns[ValueHelper.DigitValue(strValue[n])]);
+				pattern.Append(LeftOddPatterns[ValueHelper.DigitValue(strValue[n])]);
 
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27400));
+			pattern.Append(ResourceStrings.StringTable.GetString(27400));
 
 			//Right Part
 			for (int n = 4; n < 8; n++) 
-				tstBindata.Append(RightPatterns[ValueHelper.DigitValue(strValue[n])]);
+				pattern.Append(RightPatterns[ValueHelper.DigitValue(strValue[n])]);
 
-			tstBindata.Append(ResourceStrings.StringTable.GetString(27414));
-			return tstBindata.ToString();
+			pattern.Append(ResourceStrings.StringTable.GetString(27414));
+			return pattern.ToString();
 		}
 	}
 
