@@ -19,8 +19,8 @@ namespace BarcodeRendering {
   /// is a run of digit widths that alternate between space and bar.
   /// </summary>
   internal abstract class EanUpcBarcodeBase : BarcodeRenderer, IAddOnBarcode {
-    private bool hasTwelveDigits;
-    private bool hasThirteenDigits;
+    private bool addsCheckDigit;
+    private bool replacesCheckDigit;
     private AddOnOptions addOnOptions;
 
     public abstract bool RequiresChecksum();
@@ -35,22 +35,22 @@ namespace BarcodeRendering {
 
     public abstract double GetQuietMargin();
 
-    public abstract double GetBarHeight();
+    public abstract double GetRightQuietMargin();
 
-    public bool HasTwelveDigits() {
-      return hasTwelveDigits;
+    public bool AddsCheckDigit() {
+      return addsCheckDigit;
     }
 
-    public void SetHasTwelveDigits(bool value) {
-      hasTwelveDigits = value;
+    public void SetAddsCheckDigit(bool value) {
+      addsCheckDigit = value;
     }
 
-    public bool HasThirteenDigits() {
-      return hasThirteenDigits;
+    public bool ReplacesCheckDigit() {
+      return replacesCheckDigit;
     }
 
-    public void SetHasThirteenDigits(bool value) {
-      hasThirteenDigits = value;
+    public void SetReplacesCheckDigit(bool value) {
+      replacesCheckDigit = value;
     }
 
     public AddOnOptions GetAddOn() {
@@ -67,7 +67,7 @@ namespace BarcodeRendering {
         case AddOnOptions.Add5:
           return UnitCount() + GetQuietMargin();
         default:
-          return UnitCount() + GetQuietMargin() + GetBarHeight();
+          return UnitCount() + GetQuietMargin() + GetRightQuietMargin();
       }
     }
 
@@ -77,8 +77,8 @@ namespace BarcodeRendering {
 
     protected EanUpcBarcodeBase(BarcodeImage image)
       : base(image) {
-      SetHasTwelveDigits(true);
-      SetHasThirteenDigits(true);
+      SetAddsCheckDigit(true);
+      SetReplacesCheckDigit(true);
     }
 
     private float CalculateTextHeight() {

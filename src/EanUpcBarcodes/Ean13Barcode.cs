@@ -32,7 +32,7 @@ namespace EanUpcBarcodes {
       return 5.0;
     }
 
-    public override double GetBarHeight() {
+    public override double GetRightQuietMargin() {
       return 0.0;
     }
 
@@ -84,7 +84,7 @@ namespace EanUpcBarcodes {
       int Length = SymbolData().GetResultText().Length;
       // The check digit is always recomputed from the first 12 digits, so a wrong thirteenth digit
       // is replaced, not rejected.
-      if ((Length == 12 + AddOnLength && HasTwelveDigits()) || (Length == 13 + AddOnLength && HasThirteenDigits())) {
+      if ((Length == 12 + AddOnLength && AddsCheckDigit()) || (Length == 13 + AddOnLength && ReplacesCheckDigit())) {
         // Substring(Length - AddOnLength) keeps the supplement; with no add-on it is an empty
         // tail.
         SymbolData().Update(SymbolData().GetResultText().Substring(0, 12) + ComputeCheckDigit(12) + SymbolData().GetResultText().Substring(Length - AddOnLength), false);
@@ -100,9 +100,9 @@ namespace EanUpcBarcodes {
         AddOnLength = 2;
       else if (GetAddOn() == AddOnOptions.Add5)
         AddOnLength = 5;
-      if (SymbolData().GetResultText().Length == 12 + AddOnLength && HasTwelveDigits())
+      if (SymbolData().GetResultText().Length == 12 + AddOnLength && AddsCheckDigit())
         return true;
-      if (SymbolData().GetResultText().Length == 13 + AddOnLength && HasThirteenDigits())
+      if (SymbolData().GetResultText().Length == 13 + AddOnLength && ReplacesCheckDigit())
         return true;
       return false;
     }

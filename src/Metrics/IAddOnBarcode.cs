@@ -13,6 +13,6 @@ namespace Metrics
 
         double GetQuietMargin();
 
-        double GetBarHeight();
+        double GetRightQuietMargin();
     }
 }

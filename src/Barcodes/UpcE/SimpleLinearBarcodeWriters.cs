@@ -66,7 +66,7 @@ namespace Barcodes.UpcE {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public override double GetBarHeight()
+		public override double GetRightQuietMargin()
 		{
 			return 3;
 		}
@@ -103,7 +103,7 @@ namespace Barcodes.UpcE {
 			// The digit count alone decides whether the check digit is missing: 7 digits plus any
 			// supplement is taken as lacking it, 8 plus supplement as carrying one to be replaced,
 			// and only under the matching flag.
-			if((datalen == 7 + add_len && HasTwelveDigits()) || (datalen == 8 + add_len && HasThirteenDigits())) //Add Verify Digit if not already there
+			if((datalen == 7 + add_len && AddsCheckDigit()) || (datalen == 8 + add_len && ReplacesCheckDigit())) //Add Verify Digit if not already there
 			{
 				string shortValue = SymbolData().GetResultText().Substring(0, 7);
 				string expandedValue = ExpandToUpcA(shortValue);
@@ -150,10 +150,10 @@ namespace Barcodes.UpcE {
 			}
 
 			int datalen = SymbolData().GetResultText().Length;
-			if (datalen == 7 + add_len && HasTwelveDigits())
+			if (datalen == 7 + add_len && AddsCheckDigit())
 				return true;
 			if (datalen == 8 + add_len) {
-				if (HasThirteenDigits())
+				if (ReplacesCheckDigit())
 					return true;
 				// With neither flag set, an 8-digit value is accepted only when its eighth digit
 				// matches the check digit computed over its 12-digit expansion, as in PrepareData.
@@ -245,7 +245,7 @@ namespace Barcodes.Ean13 {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public override double GetBarHeight()
+		public override double GetRightQuietMargin()
 		{
 			return 5;
 		}
@@ -283,8 +283,8 @@ namespace Barcodes.Ean13 {
 			// 11 digits plus supplement means the check digit is missing; 12 plus supplement means
 			// it is recomputed. Either way the result is 12 digits followed by the supplement text
 			// taken from the end.
-			if((datalen == 11 + add_len && HasTwelveDigits()) ||
-					 (datalen == 12 + add_len && HasThirteenDigits()))//Add Verify Digit if not already there
+			if((datalen == 11 + add_len && AddsCheckDigit()) ||
+					 (datalen == 12 + add_len && ReplacesCheckDigit()))//Add Verify Digit if not already there
 				SymbolData().Update(SymbolData().GetResultText().Substring(0, 11) + ComputeCheckDigit(11, null) + SymbolData().GetResultText().Substring(datalen - add_len), false);
 		}
 
@@ -303,9 +303,9 @@ namespace Barcodes.Ean13 {
 
 			// Unlike the short and 8-digit forms, a 12-digit value with neither flag is rejected
 			// rather than checked against its own check digit.
-			if (datalen == 11 + add_len && HasTwelveDigits())
+			if (datalen == 11 + add_len && AddsCheckDigit())
 				return true;
-			if (datalen == 12 + add_len && HasThirteenDigits())
+			if (datalen == 12 + add_len && ReplacesCheckDigit())
 				return true;
 
 			return false;
@@ -381,7 +381,7 @@ namespace Barcodes.Ean8 {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public override double GetBarHeight()
+		public override double GetRightQuietMargin()
 		{
 			return 0;
 		}
@@ -415,7 +415,7 @@ namespace Barcodes.Ean8 {
 			int len = SymbolData().GetResultText().Length;
 			// 7 digits gets a check digit appended; 8 has its last digit replaced. The result is
 			// always 8 digits.
-			if((len == 7 && HasTwelveDigits()) || (len == 8 && HasThirteenDigits()))                                         
+			if((len == 7 && AddsCheckDigit()) || (len == 8 && ReplacesCheckDigit()))                                         
 			SymbolData().Update(SymbolData().GetResultText().Substring(0, 7) + ComputeCheckDigit(7, null), false); 
 		}
 
@@ -423,10 +423,10 @@ namespace Barcodes.Ean8 {
 		protected override bool CheckValidity() {
 			if (!ValueHelper.IsDigitsOnly(SymbolData().GetResultText()))
 				return false;
-			if (SymbolData().GetResultText().Length == 7 && HasTwelveDigits())
+			if (SymbolData().GetResultText().Length == 7 && AddsCheckDigit())
 				return true;
 			if (SymbolData().GetResultText().Length == 8) {
-				if (HasThirteenDigits())
+				if (ReplacesCheckDigit())
 					return true;
 				// An 8-digit value with neither flag passes only if its last digit already equals
 				// the computed check digit.
