@@ -134,14 +134,14 @@ namespace App.Barcodes
         /// <returns>Returns true if the data can be encoded and false otherwise</returns>
         private static bool IsValidAuto(IEnumerable<int> input)
         {
-            foreach (var int32 in input)
+            foreach (var value in input)
             {
                 //Only handle chars in the range 0-127
-                if (int32 is >= 0 and <= 127)
+                if (value is >= 0 and <= 127)
                     continue;
 
                 //Okay for FNC chars
-                if (int32 is Fnc1 or 1002 or 1003 or 1004)
+                if (value is Fnc1 or 1002 or 1003 or 1004)
                     continue;
 
                 return false;
@@ -156,14 +156,14 @@ namespace App.Barcodes
         /// <returns>Returns true if the data matches the subset and false otherwise</returns>
         private static bool IsValidSubsetA(IEnumerable<int> input)
         {
-            foreach (var int32 in input)
+            foreach (var value in input)
             {
                 //Only handle chars in the range 0-95
-                if (int32 is >= 0 and <= 95)
+                if (value is >= 0 and <= 95)
                     continue;
 
                 //Okay for FNC chars
-                if (int32 is Fnc1 or 1002 or 1003 or 1004)
+                if (value is Fnc1 or 1002 or 1003 or 1004)
                     continue;
 
                 return false;
@@ -178,14 +178,14 @@ namespace App.Barcodes
         /// <returns>Returns true if the data matches the subset and false otherwise</returns>
         private static bool IsValidSubsetB(IEnumerable<int> input)
         {
-            foreach (var int32 in input)
+            foreach (var value in input)
             {
                 //Only handle chars in the range 32-127
-                if (int32 is >= 32 and <= 127)
+                if (value is >= 32 and <= 127)
                     continue;
 
                 //Okay for FNC chars
-                if (int32 is Fnc1 or 1002 or 1003 or 1004)
+                if (value is Fnc1 or 1002 or 1003 or 1004)
                     continue;
 
                 return false;
@@ -201,13 +201,13 @@ namespace App.Barcodes
         private static bool IsValidSubsetC(IEnumerable<int> input)
         {
             var numCount = 0;
-            foreach (var int32 in input)
+            foreach (var value in input)
             {
-                if (int32 is >= 48 and <= 57)
+                if (value is >= 48 and <= 57)
                 {
                     numCount++;
                 }
-                else if (int32 == Fnc1)
+                else if (value == Fnc1)
                 {
                     // Each FNC1 must close a run with an even number of digits. The count then
                     // restarts for the next run.
