@@ -160,23 +160,23 @@ namespace BarcodeRendering {
     }
 
     /// <summary>
-    /// Without sAddon it takes the first length digits of the symbol text, so the text must hold at
+    /// Without digits it takes the first length digits of the symbol text, so the text must hold at
     /// least that many.
     /// </summary>
-    protected string ComputeCheckDigit(int length, string sAddon = null) {
-      string sAdd2;
-      if (sAddon == null)
-        sAdd2 = SymbolData().GetResultText().Substring(0, length);
+    protected string ComputeCheckDigit(int length, string digits = null) {
+      string text;
+      if (digits == null)
+        text = SymbolData().GetResultText().Substring(0, length);
       else
-        sAdd2 = sAddon;
+        text = digits;
       int iSum = 0;
       for (int i = 0; i < length; i++) {
         // Weights count from the right: the digit next to the check digit gets 3. For 400638133393
         // the sum is 77, so the check digit is 3.
         if (ValueHelper.IsEven(length - i))  // calculate the checksum digit here
-          iSum += ValueHelper.DigitValue(sAdd2[i]);
+          iSum += ValueHelper.DigitValue(text[i]);
         else
-          iSum += 3 * ValueHelper.DigitValue(sAdd2[i]);
+          iSum += 3 * ValueHelper.DigitValue(text[i]);
       }
       // A sum that is already a multiple of 10 gives 10 here, which is then turned into 0.
       iSum = 10 - iSum % 10;
