@@ -22,7 +22,7 @@ namespace WordChecksum
         private static readonly string[] FullAsciiPatterns;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ChecksumRound(BarcodeImage a): base(a)
+        public ChecksumRound(BarcodeImage image): base(image)
         {
         }
 
