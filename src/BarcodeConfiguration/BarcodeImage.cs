@@ -685,14 +685,14 @@ namespace BarcodeConfiguration
 			IAddOnBarcode addOn = mEncoder as IAddOnBarcode;
 
 			//Draw the barcode string text
-			Font tempFont = Options.BarcodeTextFont;
+			Font textFont = Options.BarcodeTextFont;
 			using (Brush barcodeTextBrush = new SolidBrush(this.Options.BarcodeTextColor))
-			using (Font font = new Font(tempFont.FontFamily, tempFont.Size * 0.8F, tempFont.Style))
+			using (Font smallFont = new Font(textFont.FontFamily, textFont.Size * 0.8F, textFont.Style))
 			{
-				float textHeight = GetBarcodeTextHeight(g, tempFont);
+				float textHeight = GetBarcodeTextHeight(g, textFont);
 
-				SizeF sizef1 = MeasureTextSize(tempFont);
-				SizeF sizef2 = MeasureTextSize(font);
+				SizeF digitSize = MeasureTextSize(textFont);
+				SizeF smallDigitSize = MeasureTextSize(smallFont);
 
 				int y = 0;
 				double barCodeX = Options.XDimension.Value;
@@ -702,17 +702,17 @@ namespace BarcodeConfiguration
 				// follow the main digits in the text.
 				foreach (BarSegment m in addOn.GetElements())
 				{
-					SizeF SizeTemp;
-					Font font2;
+					SizeF segmentDigitSize;
+					Font segmentFont;
 					if (m.FontSize == 'S')
 					{
-						SizeTemp = sizef2;
-						font2 = font;
+						segmentDigitSize = smallDigitSize;
+						segmentFont = smallFont;
 					}
 					else
 					{
-						SizeTemp = sizef1;
-						font2 = tempFont;
+						segmentDigitSize = digitSize;
+						segmentFont = textFont;
 					}
 					double characterWidth = 0;
 					if (m.CharacterCount > 1)
@@ -722,7 +722,7 @@ namespace BarcodeConfiguration
 						// of 7 and 6 characters gives (42-7)/5 = 7 per step.
 						characterWidth = (m.EndModule - m.StartModule) * barCodeX;
 						//find the character size per barcode spacing
-						characterWidth = ((characterWidth - sizef1.Width) / (m.CharacterCount - 1));
+						characterWidth = ((characterWidth - digitSize.Width) / (m.CharacterCount - 1));
 					}
 
 					for (int k = 0; k < m.CharacterCount && y < BarcodeData.GetResultText().Length; k++)
@@ -735,7 +735,7 @@ namespace BarcodeConfiguration
 						// span, at (k+1)/(CharacterCount+1).
 						double txtPos = (m.StartModule + ((charSpaceBarcode) / (m.CharacterCount + 1) * (k + 1))) * barCodeX;
 						if (characterWidth > 0)
-							txtPos = m.StartModule * barCodeX + SizeTemp.Width / 2 + characterWidth * k;
+							txtPos = m.StartModule * barCodeX + segmentDigitSize.Width / 2 + characterWidth * k;
 
 						if (addOn.GetElementCount() > 0)
 						{
@@ -746,10 +746,10 @@ namespace BarcodeConfiguration
 								case 'R':
 									break;
 								case 'L':
-									txtPos += SizeTemp.Width;
+									txtPos += segmentDigitSize.Width;
 									break;
 								case 'C':
-									txtPos += SizeTemp.Width / 2;
+									txtPos += segmentDigitSize.Width / 2;
 									break;
 								default:
 									throw new InvalidEnumArgumentException();
@@ -757,14 +757,14 @@ namespace BarcodeConfiguration
 						}
 						else
 						{
-							txtPos -= (SizeTemp.Width / 2);
+							txtPos -= (segmentDigitSize.Width / 2);
 						}
 						// The extra 0.5 nudges the text to the right before the float coordinate
 						// is used. The Y value adds the ascent back, because DrawString subtracts
 						// it again.
 						PointF pos = new PointF((float)txtPos + LeftBarSize + 0.5F, textHeight + PositionY);
 
-						DrawString(s, g, font2, barcodeTextBrush, pos);
+						DrawString(s, g, segmentFont, barcodeTextBrush, pos);
 					}
 				}
 
@@ -796,7 +796,7 @@ namespace BarcodeConfiguration
 					}
 
 					//find add-on character spacing
-					float textWidth = sizef1.Width - 3;
+					float textWidth = digitSize.Width - 3;
 					// This is the gap between add-on digits. For Add5 at X=1 with a textWidth of
 					// 7, it is (41-7)/4 = 8.5. With no add-on, i is 0 and the loop below never
 					// runs.
