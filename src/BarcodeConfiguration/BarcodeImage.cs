@@ -8,7 +8,6 @@ using System.ComponentModel;
 using RenlaLia.Web;
 using BarcodeDesign;
 using BarcodeRendering;
-using BarcodeRendering2;
 using Barcodes.Ean8;
 using EncoderFactories;
 using Geometry;

@@ -7,7 +7,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using RenlaLia.Web;
 using BarcodeConfiguration;
-using BarcodeRendering2;
 using Geometry;
 using Metrics;
 using ResourceStrings;

@@ -1,7 +1,7 @@
 namespace EncoderFactories
 {
     using App.Barcodes;
-    using BarcodeRendering2;
+    using BarcodeRendering;
     using RenlaLia.Web;
     using Barcodes.Ean13;
     using Barcodes.Ean8;

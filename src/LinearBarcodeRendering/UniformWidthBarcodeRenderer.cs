@@ -9,7 +9,7 @@ namespace LinearBarcodeRendering
     /// Renderer whose encoded text is a run of digits, each giving an element width in X-dimension
     /// units.
     /// </summary>
-    abstract class UniformWidthBarcodeRenderer : BarcodeRendering2.BarcodeRenderer
+    abstract class UniformWidthBarcodeRenderer : BarcodeRendering.BarcodeRenderer
     {
         protected UniformWidthBarcodeRenderer(BarcodeConfiguration.BarcodeImage image)
             : base(image)

@@ -7,7 +7,7 @@ namespace WideNarrowBarcodeRendering
     /// <summary>
     /// Renderer whose encoded text uses 'n' for a narrow element and 'w' for a wide one.
     /// </summary>
-    abstract class WideNarrowBarcodeRenderer : BarcodeRendering2.BarcodeRenderer
+    abstract class WideNarrowBarcodeRenderer : BarcodeRendering.BarcodeRenderer
     {
         private double wideToNarrowRatio;
         protected double WideToNarrowRatio {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace BarcodeRendering2
+namespace BarcodeRendering
 {
     /// <summary>
     /// Base pipeline for linear barcodes; subclasses supply validation, encoding, unit counting and
