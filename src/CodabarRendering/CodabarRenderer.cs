@@ -12,9 +12,10 @@ namespace CodabarRendering
     class CodabarRenderer : WideNarrowBarcodeRendering.WideNarrowBarcodeRenderer
     {
         /// <summary>
-        /// Patterns are indexed by a character's position in "0123456789-$:/.+ABCD": seven
+        /// Patterns are indexed by a character's position in Alphabet: seven
         /// elements each, four bars and three spaces, as 'n' (narrow) and 'w' (wide).
         /// </summary>
+        private const string Alphabet = "0123456789-$:/.+ABCD";
         private static readonly string[] Patterns = new string[]{"nnnnnww", "nnnnwwn", "nnnwnnw", "wwnnnnn", "nnwnnwn", "wnnnnwn", "nwnnnnw", "nwnnwnn", "nwwnnnn", "wnnwnnn", "nnnwwnn", "nnwwnnn", "wnnnwnw", "wnwnnnw", "wnwnwnn", "nnwnwnw", "nnwwnwn", "nwnwnnw", "nnnwnww", "nnnwwwn"};
         private bool showStartStopInText;
         private bool ShowStartStopInText {
@@ -90,8 +91,8 @@ namespace CodabarRendering
         {
             // The first and last codes may be a start/stop character or a data character;
             // PrepareData adds a missing start or stop.
-            bool startValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[0], "0123456789-$:/.+ABCD");
-            bool stopValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[SymbolData().GetCodes().Count - 1], "0123456789-$:/.+ABCD");
+            bool startValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[0], Alphabet);
+            bool stopValid = Utilities.ValueHelper.ContainsChar(SymbolData().GetCodes()[SymbolData().GetCodes().Count - 1], Alphabet);
             bool innerValid = true;
             // With a single code the inner range would be negative, so the inner check is skipped;
             // that one code must then pass both the start and the stop check.
@@ -160,7 +161,7 @@ namespace CodabarRendering
         private static string GetPattern(char c)
         {
             // A character outside this set gives -1 and makes the array lookup throw.
-            int index = "0123456789-$:/.+ABCD".IndexOf(c);
+            int index = Alphabet.IndexOf(c);
             return Patterns[index];
         }
     }

@@ -16,6 +16,10 @@ namespace Code39BarcodeGeneration
 		/// Contains the Code39 values.
 		/// </summary>
         private static readonly string[] code39Keys;
+		/// <summary>
+		/// The 43 characters in the order of their rows in code39Keys and of their modulo-43 values.
+		/// </summary>
+		private const string Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
 		private bool showStartStopInText = false;
 		private bool addCheckDigit = false;
 		private bool showCheckDigit = false;
@@ -169,7 +173,7 @@ namespace Code39BarcodeGeneration
 		{
 			// Characters outside this set must be rejected here, since GetCharacterPattern and
 			// CalculateCheckSum cannot look them up.
-			return Utilities.ValueHelper.ContainsAllChars(SymbolData().GetCodes(), "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%");
+			return Utilities.ValueHelper.ContainsAllChars(SymbolData().GetCodes(), Alphabet);
 		}
 
 		/// <summary>
@@ -229,7 +233,7 @@ namespace Code39BarcodeGeneration
 				// The alphabet string sets each character's index, which selects its row in
 				// code39Keys and is its modulo-43 value, so its order must match the table. A
 				// character outside it gives -1 and the array access throws.
-				int val = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%".IndexOf(c);
+				int val = Alphabet.IndexOf(c);
 				return code39Keys[val];
 			}
 		}
@@ -245,12 +249,12 @@ namespace Code39BarcodeGeneration
 			{
 				// This index lookup must use the same alphabet order as GetCharacterPattern, or
 				// the check character will not match the encoded one.
-				val += "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%".IndexOf((char)code);
+				val += Alphabet.IndexOf((char)code);
 			}
 			// The check value is the sum of the characters' alphabet indexes modulo 43. For "AB":
 			// 10 + 11 = 21, giving 'L'.
 			val %= 43;
-			return "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%"[val];
+			return Alphabet[val];
 		}
 		#endregion
 	}
